@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UtilityConditionPattern : MonoBehaviour
+{
+	public virtual bool checkCondition()
+	{
+		return false;
+	}
+}

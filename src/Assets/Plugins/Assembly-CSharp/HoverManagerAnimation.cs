@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+    public class HoverManagerAnimation: EnemyPatternAnimation
+    {
+
+		public HoverManagerAnimation ()
+		{}
+
+   }

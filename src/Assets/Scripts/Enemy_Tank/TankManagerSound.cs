@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TankManagerSound : EnemyPatternSound {
+
+    public override void setUp(EnemyPatternHeart heartControl) {  }
+}

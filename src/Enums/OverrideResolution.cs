@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum OverrideResolution
+{
+    None,
+    P720,
+    P480
+}

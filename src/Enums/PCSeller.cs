@@ -1,0 +1,7 @@
+public enum PCSeller
+{
+    Greenlight,
+    Desura,
+    Gog,
+    None
+}

@@ -1,0 +1,6 @@
+public enum PixelDensity
+{
+    High,
+    Medium,
+    Low
+}

@@ -1,0 +1,9 @@
+public enum RelativeDirection
+{
+    All,
+    None,
+    Up,
+    Down,
+    Left,
+    Right
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum RelativeHeadDirection
+{
+    None,
+    Forward,
+    Right,
+    Left,
+    Back
+}

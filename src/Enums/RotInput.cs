@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public enum RotInput
+{
+    None,
+    TriggerLeft,
+    TriggerRight,
+    StickNeg,
+    StickPos,
+    Keyboard
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum RotState
+{
+    None,
+    FrameEvent,
+    Hold
+}

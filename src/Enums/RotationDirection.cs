@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum RotationDirection
+{
+    Fixed,
+    Turning,
+    Clock,
+    Counterclock,
+    TurnAround
+}

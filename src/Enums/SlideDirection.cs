@@ -1,0 +1,6 @@
+public enum SlideDirection
+{
+    Left,
+    Right,
+    None
+}

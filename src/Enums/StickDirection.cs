@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum StickDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

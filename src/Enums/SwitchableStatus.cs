@@ -1,0 +1,5 @@
+public enum SwitchableStatus
+{
+    On,
+    Off
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public enum TacticalMode
+{
+    Attack,
+    Approach,
+    Untrap,
+    Wait,
+    Randomize,
+    Patrol
+}

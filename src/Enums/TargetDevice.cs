@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum TargetDevice
+{
+    Mobile,
+    Console,
+    PC
+}

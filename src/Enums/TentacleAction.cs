@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum TentacleAction
+{
+    Up,
+    Down,
+    Sleep,
+    Attack,
+    Delay
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum TextStyle
+{
+    SingleLiner,
+    DoubleLiner,
+    ShortLiner,
+    Scream
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum TriggerType
+{
+    Dual,
+    Button,
+    Axis,
+    None
+}

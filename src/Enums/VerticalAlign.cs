@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum VerticalAlign
+{
+    Center,
+    Bottom,
+    Top
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum WaypointMode
+{
+    Loop,
+    PingPong,
+    Randomly,
+    None
+}

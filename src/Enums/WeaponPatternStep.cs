@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public enum WeaponPatternStep
+{
+    L,
+    C,
+    R,
+    DelayShort,
+    PauseLong,
+    Fire,
+}

@@ -1,0 +1,5 @@
+public enum WindowsVersion
+{
+    Win7,
+    Win8
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+internal abstract class BeamReceiverPattern : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+internal class GameStateResetAudioEvent : GameStateResetMiscPattern {
+		internal override void reset () {
+		collider.enabled = true;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+class 	NPCCraneManagerSound
+	: MonoBehaviour
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+internal class GameStateResetMiscPattern : MonoBehaviour {
+	
+	internal virtual void Awake() {
+	}
+	
+	internal virtual void reset() {
+	}
+}

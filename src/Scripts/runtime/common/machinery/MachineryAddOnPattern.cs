@@ -1,0 +1,7 @@
+using UnityEngine;
+
+internal class MachineryAddOnPattern : MonoBehaviour {
+
+	internal virtual void reactOnState(int state){
+	}
+}
