@@ -6,5 +6,6 @@ public enum TriggerType
     Dual,
     Button,
     Axis,
-    None
+    None,
+    Unknown = None
 }

@@ -57,7 +57,7 @@ static class Common {
 	internal const int INTERACTION_KICK = 4;
 	
 	//globals;
-	internal static InputDevice inputDevice = null;
+	internal static InputDevice inputDevice;
     internal static bool scale720p = false;
     internal static float nativeScreenW = 0;
     internal static float nativeScreenH = 0;

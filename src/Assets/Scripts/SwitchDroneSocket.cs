@@ -141,7 +141,7 @@ public class SwitchDroneSocket : SwitchPattern, SwitchRespawnInterface
 			}
 			if (droneAnchorControl != null) {
 				droneBrainControl = (NPCDroneControlBrain)droneAnchorControl.getDroneBrainControl();
-				if (droneBrainControl.droneMode != NPCDroneControlBrain.npcDroneMode.acquireRoute) {
+				if (droneBrainControl.droneMode != DroneMode.Broken) {
 					if (isPowered) {
 						checkStay = false;
 						droneBrainControl.setConnectedSocket(this);

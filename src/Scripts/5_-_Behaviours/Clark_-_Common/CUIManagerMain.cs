@@ -197,7 +197,7 @@ public class CUIManagerMain : MonoBehaviour {
         Common.nativeScreenW = Screen.width;
         Common.nativeScreenH = Screen.height;
         
-        if (overrideResolution != OverrideResolution.Native) {
+        if (overrideResolution != OverrideResolution.None) {
             float resH, resW;
             switch (overrideResolution) {
                 case OverrideResolution.P720:

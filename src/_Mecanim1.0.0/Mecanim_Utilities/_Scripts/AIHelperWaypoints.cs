@@ -192,7 +192,7 @@ public class AIHelperWaypoints : MonoBehaviour
         return new Vector3(0, 1000, 0);
     }
 
-    public Vector3 getNextWaypoint(Vector3 currentPos, ref int currentWaypointIndex, bool secondCheck)
+    public Vector3 getNextWaypoint(Vector3 currentPos, ref int currentWaypointIndex, bool secondCheck = false)
     {
         WaypointMode activeWaypointMode = waypointMode;
         if (overrideMode != WaypointMode.None)

@@ -207,7 +207,7 @@ class NPCCraneControlAnimation : MonoBehaviour
 		}
 		animationTurret.wrapMode = WrapMode.Loop;
 		switch(walkDirection) {
-		case RelativeHeadDirection.Stay:{
+		case RelativeHeadDirection.None:{
 			if(animationBase != null) {
 				animationBase["idle"].speed = 1f * localSpeed;
 				animationBase.CrossFade("idle");

@@ -341,7 +341,7 @@ public class CUIMainMenu : CUIManagerButtons
 
     private void LoginToGameServices()
     {
-        if (!mainManager.usesGPGS)
+        if (!mainManager.usesGPGS && CommonCloudGaming.mainInitManager != null)
         {
             GPGSMainInitializer gcm     = (GPGSMainInitializer) CommonCloudGaming.mainInitManager;
             gcm.CallManualUserLogin();

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IControlable
+{
+    void reactOnInput(PlayerInput playerInput);
+}

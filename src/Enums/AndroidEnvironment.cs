@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum AndroidEnvironment
+{
+    Ouya,
+    Amazon,
+    NVidiaShield
+}

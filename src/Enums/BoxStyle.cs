@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum BoxStyle
+{
+    Standard,
+    Short,
+    Middle,
+    Long
+}

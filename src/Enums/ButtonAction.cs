@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum ButtonAction
+{
+    Pressed,
+    DownFrame,
+    UpFrame
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+public enum ButtonTarget
+{
+    Play,
+    Main,
+    Replay,
+    Next,
+    Levels,
+    Shop,
+    Controls
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum CloudGamingServiceStatus
+{
+    Unavailable,
+    InitializationRequested,
+    Ready
+}

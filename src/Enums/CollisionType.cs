@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum CollisionType
+{
+    None,
+    Queue,
+    Stop
+}

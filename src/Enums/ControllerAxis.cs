@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+public enum ControllerAxis
+{
+    LX,
+    LY,
+    RX,
+    RY,
+    DX,
+    DY,
+    LT,
+    RT
+}

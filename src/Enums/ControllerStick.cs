@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum ControllerStick
+{
+    LeftStick,
+    RightStick,
+    DPad
+}

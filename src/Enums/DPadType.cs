@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum DPadType
+{
+    None,
+    Axis,
+    Button,
+    Unknown = None
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum DeployPlatform
+{
+    Generic,
+    iOS,
+    MacOSTest
+}

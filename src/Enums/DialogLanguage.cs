@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+public enum DialogLanguage
+{
+    None,
+    Eng,
+    Ger,
+    Esp,
+    Fra,
+    Rus,
+    Ita
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum DroneAnimPhase
+{
+    brokenOnGround,
+    brokenLifted,
+    repairing
+}

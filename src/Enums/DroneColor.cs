@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum DroneColor
+{
+    None,
+    GuideColorA,
+    GuideColorB,
+    GuideColorC
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+public enum DroneMode
+{
+    Inactive,
+    Free,
+    Docked,
+    Program,
+    Pause,
+    Broken,
+    Repairing,
+    inactive = Inactive
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum DroneRampLiftDirection
+{
+    none,
+    up,
+    down
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum DroneType
+{
+    Ground,
+    DarkOne,
+    floor = Ground
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum EnemyType
+{
+    ChessMaster,
+    Railer,
+    Hoverbot,
+    FatBoy
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum FadeState
+{
+    Off,
+    FadeIn,
+    Stay,
+    FadeOut
+}

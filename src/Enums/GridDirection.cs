@@ -1,0 +1,12 @@
+using UnityEngine;
+
+
+public enum GridDirection
+{
+    None,
+    ZPositiv,
+    XPositiv,
+    ZNegativ,
+    XNegativ,
+    All
+}

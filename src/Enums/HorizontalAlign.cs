@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum HorizontalAlign
+{
+    Left,
+    HalfLeft,
+    Center,
+    HalfRight,
+    Right
+}

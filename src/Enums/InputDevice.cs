@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum InputDevice
+{
+    MouseKey,
+    Controller,
+    TouchScreen,
+    Touchscreen = TouchScreen,
+    Touch = TouchScreen
+}

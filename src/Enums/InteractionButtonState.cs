@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum InteractionButtonState
+{
+    None,
+    GrappleUpActive,
+    GrappleUpPassive,
+    GrappleDownActive,
+    GrappleDownPassive
+}

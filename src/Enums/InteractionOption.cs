@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public enum InteractionOption
+{
+    None,
+    BoxUp,
+    BoxDown
+}

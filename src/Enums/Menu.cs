@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+public enum Menu
+{
+    Intro,
+    Main,
+    Level,
+    Game,
+    Hud,
+    Next,
+    Shop,
+    Options,
+    Controls,
+    Credits,
+    InitSurvey
+}

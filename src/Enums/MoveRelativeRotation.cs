@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public enum MoveRelativeRotation
+{
+    Fixed,
+    ToFront,
+    ToBack,
+    ToLeft,
+    ToRight
+}

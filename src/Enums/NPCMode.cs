@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public enum NPCMode
+{
+    Off,
+    Idle,
+    Randomized,
+    Narrated
+}

@@ -1,0 +1,7 @@
+public struct CUISpriteInfo
+{
+    public float frameX;
+    public float frameY;
+    public float frameW;
+    public float frameH;
+}
