@@ -399,7 +399,8 @@ namespace UnityEngine
 			if (r != null && r.gameObject != self.gameObject) targets.Add(r.gameObject);
 			foreach (GameObject go in targets)
 				foreach (Component c in go.components.ToArray())
-					if (c is MonoBehaviour && Engine.running((MonoBehaviour)c) && ((MonoBehaviour)c).started)
+					// as in Unity, disabled scripts get trigger messages too
+					if (c is MonoBehaviour && !c.destroyed && ((MonoBehaviour)c).awoken)
 						Engine.call((MonoBehaviour)c, message, new object[] { other });
 		}
 	}
