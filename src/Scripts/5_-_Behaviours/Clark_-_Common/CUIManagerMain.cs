@@ -308,7 +308,7 @@ public class CUIManagerMain : MonoBehaviour {
         menuGame.setUp(this);
         menuHud.setUp(this, densityModifier);
         menuNext.setUp(this);
-        if (usesIAP || initialLicense == License.Demo) {
+        if (usesIAP || initialLicense != License.Full) {
             menuShop.setUp(this);
         } else {
             menuShop.enabled = false;

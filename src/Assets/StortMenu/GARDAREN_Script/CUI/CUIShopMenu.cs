@@ -526,7 +526,7 @@ public class CUIShopMenu : CUIManagerButtons
 		{
 			offerSprite.showSprite(false);
 
-			purchaseManager.disconnectStore();
+			if(this.purchaseManager != null) purchaseManager.disconnectStore();
 
 			shopTalk.stopIAPMessages();
 		}

@@ -101,7 +101,7 @@ public partial class CUIManagerButtons : CUIManagerSprites
             checkDownAreaLeave(inputPos);
         }
         
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && Common.inputDevice == InputDevice.Touch)
         {
             reactOnInput(backButtonIndex, false);
         }
