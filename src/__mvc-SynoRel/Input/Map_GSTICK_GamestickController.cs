@@ -69,7 +69,7 @@ public class Map_GSTICK_GamestickController : Map_CommonController {
 
     private DPadType dPadType = DPadType.Axis;
 
-    private TriggerType triggerType = TriggerType.None;
+    private TriggerType triggerType = TriggerType.Button;
 
     public Map_GSTICK_GamestickController(ControllerMapType controllerType, int playerIndex, float triggerThreshold) {
         this.controllerType = controllerType;

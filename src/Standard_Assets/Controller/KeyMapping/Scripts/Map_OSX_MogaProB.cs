@@ -40,7 +40,7 @@ public class Map_OSX_MogaProB : Map_CommonController
     private DPadType dPadType = DPadType.Axis;
 
     //Trigger
-    private TriggerType triggerType = TriggerType.None;
+    private TriggerType triggerType = TriggerType.Button;
     private int axis_LT		  = -1;
     private int axis_RT     = -1;
     private bool rangeLT    = false;
