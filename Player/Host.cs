@@ -49,11 +49,37 @@ class Host
 				if (t.ContainsGenericParameters) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsLiteral || f.IsInitOnly) continue;
-					if (first) statics[f] = f.GetValue(null);
-					else f.SetValue(null, statics[f]);
+					if (f.IsLiteral) continue;
+					object v = first ? f.GetValue(null) : statics[f];
+					// a collection keeps its first items; other values are set again
+					if (v is IList || v is IDictionary)
+					{
+						if (first) statics[f] = v = copy(v, null);
+						if (f.IsInitOnly) copy(v, f.GetValue(null));
+						else f.SetValue(null, copy(v, null));
+					}
+					else if (first) statics[f] = v;
+					else if (!f.IsInitOnly) f.SetValue(null, v);
 				}
 			}
+	}
+
+	// the items of a collection, into the given one (emptied first) or a new one
+	static object copy(object collection, object into)
+	{
+		if (collection is Array) return into == null ? ((Array)collection).Clone() : into;
+		object c = into ?? Activator.CreateInstance(collection.GetType());
+		if (c is IDictionary)
+		{
+			((IDictionary)c).Clear();
+			foreach (DictionaryEntry e in (IDictionary)collection) ((IDictionary)c).Add(e.Key, e.Value);
+		}
+		else
+		{
+			((IList)c).Clear();
+			foreach (object o in (IList)collection) ((IList)c).Add(o);
+		}
+		return c;
 	}
 
 	internal void frames(int n)

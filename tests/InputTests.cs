@@ -4,9 +4,6 @@ using Xunit;
 
 public class InputTests
 {
-	// a fresh device: no cloud save from an earlier game of this process (the stand-in answers a cloud load at once)
-	public InputTests() { PlayGameServices.cloudData.Clear(); }
-
 	// level 1 of tests/scenes/input: Clark at 0,0,0 facing +z, a box at 5,0,5
 	static Game level(string pad = null, string scenes = "input", RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
 	{
