@@ -22,8 +22,8 @@ class Game
 		}
 	}
 
-	// the boot scene of Player/scenes, with the level scenes of tests/scenes/<levels> as scenes 1..n when given
-	internal Game(string levels = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool keepSave = false)
+	// the scenes of tests/scenes/<levels> (or the boot scene alone), with members given to the boot scene's CUIManagerMain
+	internal Game(string levels = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, bool keepSave = false, string main = null)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "clark-scenes-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
@@ -31,6 +31,8 @@ class Game
 		if (levels != null)
 			foreach (string f in Directory.GetFiles(Path.Combine(root, "tests", "scenes", levels), "*.scene"))
 				File.Copy(f, Path.Combine(dir, Path.GetFileName(f)), true);
+		string boot = Path.Combine(dir, "0_Boot.scene");
+		if (main != null) File.WriteAllText(boot, File.ReadAllText(boot).Replace("  CUIManagerMain ", "  CUIManagerMain " + main + " "));
 		if (!keepSave && Directory.Exists("persistent")) Directory.Delete("persistent", true);
 		host = new Host(dir, platform, output.Add);
 	}

@@ -216,7 +216,7 @@ namespace UnityEngine
 		internal static void reset()
 		{
 			pending.Clear(); held.Clear(); down.Clear(); up.Clear(); axes.Clear(); finger.Clear();
-			touches = new Touch[0]; fingerWasDown = false; joysticks = new string[0];
+			touches = new Touch[0]; fingerWasDown = false; lastFinger = Vector2.zero; joysticks = new string[0];
 		}
 
 		// ---- fed by the Player

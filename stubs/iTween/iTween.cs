@@ -71,19 +71,16 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		if (delay > 0f)
-		{
-			delay -= Time.deltaTime;
+		elapsed += Time.deltaTime;
+		if (elapsed < delay)
 			return;
-		}
 		if (!started && kind == Kind.MoveTo) // the way to go is measured when the tween starts
 		{
 			Vector3 from = transform.position;
 			amount = new Vector3(way(amount.x, from.x), way(amount.y, from.y), way(amount.z, from.z));
 		}
 		started = true;
-		elapsed += Time.deltaTime;
-		float t = elapsed >= time ? 1f : elapsed / time;
+		float t = elapsed - delay >= time ? 1f : (elapsed - delay) / time;
 		Vector3 now = value(t);
 		Vector3 step = now - applied;
 		applied = now;

@@ -732,7 +732,7 @@ public class CUILevelMenu : CUIManagerButtons
 			backgroundFader.startFadeOut(null, 8f);
 		}
 		iTween.MoveBy(verticalContainer, moveDownHashTable);
-		shopMenu.moveMenuIn(Menu.Shop);
+		shopMenu.moveMenuIn(Menu.Level);
 	}
 	
 	private void moveOutToGame()

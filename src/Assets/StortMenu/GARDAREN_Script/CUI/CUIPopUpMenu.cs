@@ -197,6 +197,7 @@ public class CUIPopUpMenu : CUIManagerButtons
 			bgArea.frameH,
 			textureSize,
 			nameBG,
+			nameBG,
 			nameBG);
 
 		foreach(CUISpriteArea buttonArea in spriteAreas)

@@ -502,7 +502,7 @@ public class CUIShopMenu : CUIManagerButtons
 		
 		selectorSpriteManager.meshRenderer.enabled = true;
 		
-		resetSelector(1);
+		resetSelector(spriteAreas.Length - 1);
 		
 		this.startMenu = true;
 
