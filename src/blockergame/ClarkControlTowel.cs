@@ -29,6 +29,7 @@ public class ClarkControlTowel : IControlable{
 	}
 
 	public void resetInitialComponentStatus(Vector3 clarkPos){
+		clarkDestination = clarkPos;
 		towelSelf_trans.position = clarkPos;
 		towelBox_trans.position = clarkPos;
 	}

@@ -14,7 +14,7 @@ public class iTween : MonoBehaviour
 	enum Kind { MoveBy, MoveTo, RotateBy, Punch, Shake }
 
 	Kind kind;
-	Vector3 amount, applied;
+	Vector3 amount, applied, origin;
 	float time, delay, elapsed;
 	bool started;
 	EaseType ease;
@@ -78,7 +78,7 @@ public class iTween : MonoBehaviour
 		}
 		if (!started && kind == Kind.MoveTo) // the way to go is measured when the tween starts
 		{
-			Vector3 from = transform.position;
+			Vector3 from = origin = transform.position;
 			amount = new Vector3(way(amount.x, from.x), way(amount.y, from.y), way(amount.z, from.z));
 		}
 		started = true;
@@ -91,6 +91,8 @@ public class iTween : MonoBehaviour
 			transform.Rotate(step * 360f); // amounts are in full turns, in the object's own axes
 		else if (kind == Kind.MoveBy || kind == Kind.Punch)
 			transform.Translate(step);
+		else if (kind == Kind.MoveTo) // iTween sets a MoveTo position outright: start + way * ease, landing on the goal
+			transform.position = origin + now;
 		else
 			transform.position += step;
 		if (t < 1f)

@@ -65,7 +65,7 @@ public class ElevatorTrigger : MonoBehaviour
 
 	void OnTriggerEnter(Collider enteringCollider)
 	{
-		if (enteringCollider.gameObject.layer == Common.LAYER_CLARK)
+		if (enteringCollider.gameObject.layer == Common.LAYER_CLARK && !isRiding)
 		{
 			collider.enabled = false;
 			isClosed = true;

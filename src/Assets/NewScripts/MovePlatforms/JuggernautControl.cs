@@ -51,7 +51,10 @@ public class JuggernautControl : SwitchablePattern, SwitchRespawnInterface
 		storedCalledForHit = calledForHit;
 		storedCompleteHit = completeHit;
 		if (isMoving)
+		{
 			storedPosition = destination;
+			storedGoal = (destination.x == goal_trans.position.x && destination.z == goal_trans.position.z);
+		}
 		else
 			storedPosition = transform.position;
 	}
