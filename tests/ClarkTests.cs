@@ -155,7 +155,9 @@ public class ClarkTests
 		Game g = play("S A");
 		Assert.Equal("LiftFloor", ((Transform)g.get("Clark", "Transform.parent")).name);
 		Assert.Equal(1, g.get("Clark", "ClarkControlBrain.elevatorBlock"));
-		press(g.run("wait 2"), "A").run("quit");
+		g.run("wait 2");
+		Assert.Equal("-5,-15", cell(g, "TowelSelf"));
+		press(g, "A").run("quit");
 		g = play("", true);
 		Assert.Equal("-10,-15", cell(g, "Clark"));
 		Assert.Equal("-5,-15", cell(g, "LiftFloor"));

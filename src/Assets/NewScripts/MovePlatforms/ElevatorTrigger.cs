@@ -100,6 +100,7 @@ public class ElevatorTrigger : MonoBehaviour
 		isArrived = true;
 		releaseClark();
 		Common.clarkBaseControl.resetInitialComponentStatus(Common.clarkFigure_trans.position);
+		Common.clarkTowelControl.resetInitialComponentStatus(Common.clarkFigure_trans.position);
 	}
 
 	private void releaseClark()
