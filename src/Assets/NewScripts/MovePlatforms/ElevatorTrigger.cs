@@ -65,7 +65,7 @@ public class ElevatorTrigger : MonoBehaviour
 
 	void OnTriggerEnter(Collider enteringCollider)
 	{
-		if (enteringCollider.gameObject.layer == Common.LAYER_CLARK)
+		if (enteringCollider.gameObject.layer == Common.LAYER_CLARK && !isRiding)
 		{
 			collider.enabled = false;
 			isClosed = true;
@@ -100,6 +100,7 @@ public class ElevatorTrigger : MonoBehaviour
 		isArrived = true;
 		releaseClark();
 		Common.clarkBaseControl.resetInitialComponentStatus(Common.clarkFigure_trans.position);
+		Common.clarkTowelControl.resetInitialComponentStatus(Common.clarkFigure_trans.position);
 	}
 
 	private void releaseClark()
