@@ -235,6 +235,8 @@ class SwitchableDoorSlideSide : SwitchablePattern, SwitchRespawnInterface
 					doorBladeLeft.localPosition = new Vector3(doorLeftNewX,doorBladeLeft.localPosition.y,doorBladeLeft.localPosition.z);
 					return true;
 				}
+				else if(doorState == DoorStatus.closing)
+					return true; // blocked: still closing, not closed
 				
 				if((doorState == DoorStatus.opening) && (doorLeftNewX < doorLeftDestX))
 				{
