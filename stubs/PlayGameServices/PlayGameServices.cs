@@ -13,8 +13,15 @@ public class GPGAchievementMetadata
 
 public static class PlayGameServices
 {
-	// the service's memory: only achievements unlocked here are known
-	internal static List<GPGAchievementMetadata> achievements = new List<GPGAchievementMetadata>();
+	// the service's memory: the game's achievements as registered for its ids (ManagerAchievements), hidden until
+	// unlocked; a new game starts with none unlocked
+	private static readonly string[] registered = { "STRANGELOVE", "DRONEMECHANIC", "GRAVEROBBER", "SURVIVOR", "NOTHINGINTHERE", "SOKOBOT",
+		"ACCIDENTALREVENGE", "CANNONBALL", "DRONERACER", "TWINS", "SYRINGE", "ENTERMOTHER", "PORTALS", "KILLMOTHER", "DELIVERY" };
+	private static List<GPGAchievementMetadata> known;
+	internal static List<GPGAchievementMetadata> achievements
+	{
+		get { return known ?? (known = new List<string>(registered).ConvertAll(n => new GPGAchievementMetadata { achievementId = "YOUR_GPGS_ACHIEVEMENT_ID_" + n, state = 2 })); }
+	}
 	internal static Dictionary<int, string> cloudData = new Dictionary<int, string>();
 
 	public static void authenticate() { GPGManager.authenticationSucceeded("Player"); }
@@ -34,6 +41,7 @@ public static class PlayGameServices
 		}
 		bool newlyUnlocked = achievement.state != 0;
 		achievement.state = 0;
+		Debug.Log("Play Game Services: unlockAchievement " + achievementId + (newlyUnlocked ? " (newly unlocked)" : " (already unlocked)"));
 		GPGManager.unlockAchievementSucceeded(achievementId, newlyUnlocked);
 	}
 

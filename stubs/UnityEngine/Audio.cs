@@ -36,10 +36,10 @@ namespace UnityEngine
 
 		private bool playing;
 		private float delay;
-		private float position;
+		private double position; // the play position, kept without float drift so a loop ends on its frame as Unity's sample clock does
 
 		public bool isPlaying { get { return playing && delay <= 0f; } }
-		public float time { get { return position; } set { position = value; } }
+		public float time { get { return (float)position; } set { position = value; } }
 
 		public void Play() { PlayDelayed(0f); }
 		public void PlayDelayed(float seconds) { playing = clip != null; delay = seconds; position = 0f; }

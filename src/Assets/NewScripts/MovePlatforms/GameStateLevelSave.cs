@@ -141,6 +141,7 @@ class GameStateLevelSave : MonoBehaviour
 		private int performanceTriggerCount;
 		public NarrativeSpeachBubble[] speachBubbles;
 		private int bubblesCount;
+		public GameStateResetMiscPattern[] miscResets;
 		public NPCActionTrigger[] npcActionTriggers;
 		private int npcTriggerCount;
 		
@@ -1186,6 +1187,11 @@ class GameStateLevelSave : MonoBehaviour
 										}
 										speachBubbles[i].respawn();
 								}
+						}
+						//miscResets
+						foreach (GameStateResetMiscPattern miscReset in miscResets)
+						{
+								miscReset.reset();
 						}
 						//slideUpDoorLeafs
 						if (slideUpCount > 0)
