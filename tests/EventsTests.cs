@@ -14,7 +14,11 @@ public class EventsTests
 
 	static bool on(Game g, string name, string member) { return (bool)g.get(name, member); }
 
-	static int line(Game g, string text) { return g.output.FindIndex(l => l.Contains(text)); }
+	static void before(Game g, string first, string then)
+	{
+		int a = g.output.FindIndex(l => l.Contains(first)), b = g.output.FindIndex(l => l.Contains(then));
+		Assert.True(a >= 0 && a < b, first + " before " + then);
+	}
 
 	[Fact]
 	public void timelinesStartOnLoadOnTriggerOnActionPressAndOnSwitch()
@@ -34,13 +38,13 @@ public class EventsTests
 	public void eventsRunInTurnAndAThreadBlockedEventWaitsForTheEventThatFreesIt()
 	{
 		Game g = level().run("key Space", "wait 1");
-		Assert.True(line(g, "Hey Clark, over here!") < line(g, "Walk with the arrow keys"));
+		before(g, "Hey Clark, over here!", "Walk with the arrow keys");
 		Assert.False(g.printed("Swipe to walk"));
 		g.run("key UpArrow", "wait 1");
 		Assert.False(on(g, "Keys1.2.1", "CUIDialogBox.enabled"));
 		Assert.True(g.printed("Grab that box") && !g.printed("Played Event"));
 		g.run("wait 1.5");
-		Assert.True(line(g, "Grab that box") < line(g, "Played Event"));
+		before(g, "Grab that box", "Played Event");
 	}
 
 	[Fact]
