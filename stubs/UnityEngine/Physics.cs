@@ -271,6 +271,9 @@ namespace UnityEngine
 
 		internal static bool overlap(Collider x, Collider y)
 		{
+			Vector3 cx, cy;
+			float rx = bound(x, out cx), ry = bound(y, out cy);
+			if ((cx - cy).magnitude > rx + ry) return false; // bounding spheres apart: no need for the exact test
 			if (x.isBox && y.isBox) return boxBox(x, y);
 			if (!x.isBox && !y.isBox)
 			{
@@ -290,6 +293,15 @@ namespace UnityEngine
 				if (boxDistance(bx, Vector3.Lerp(a, b, m1)) < boxDistance(bx, Vector3.Lerp(a, b, m2))) hi = m2; else lo = m1;
 			}
 			return boxDistance(bx, Vector3.Lerp(a, b, (lo + hi) / 2)) < r - skin;
+		}
+
+		private static float bound(Collider c, out Vector3 centre)
+		{
+			Vector3 a, b; float r;
+			if (c.isBox) { Quaternion q; c.box(out centre, out q, out a); return a.magnitude; }
+			c.capsule(out a, out b, out r);
+			centre = (a + b) * 0.5f;
+			return (b - a).magnitude * 0.5f + r;
 		}
 
 		private static float boxDistance(Collider bx, Vector3 p)

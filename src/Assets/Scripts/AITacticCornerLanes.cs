@@ -375,7 +375,7 @@ private void shortenFlankLane(Vector3 interruptionPoint, Vector3 laneDirection)
             }
             else
             {
-                newZValue = interruptionPointZInt + GRID_INT - modulus;
+                newZValue = interruptionPointZInt - GRID_INT - modulus;
             }
         }
         zAlignedCornerPos = new Vector3(interruptionPoint.x, 0, newZValue);
@@ -404,7 +404,7 @@ private void shortenFlankLane(Vector3 interruptionPoint, Vector3 laneDirection)
             }
             else
             {
-                newXValue = interruptionPointXInt + GRID_INT - modulus;
+                newXValue = interruptionPointXInt - GRID_INT - modulus;
             }
         }
         xAlignedCornerPos = new Vector3(newXValue, 0, interruptionPoint.z);
