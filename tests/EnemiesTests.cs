@@ -98,6 +98,26 @@ public class EnemiesTests
 		g.noErrors();
 	}
 
+	// job 4: the patroller walks its waypoints 2, 1, 0, 1, 2... (PingPong) and scans 60 degrees at the first one
+	[Fact]
+	public void thePatrollerWalksItsRouteAndScansAtItsWaypoint()
+	{
+		Game g = level();
+		string route = "";
+		bool scanned = false;
+		for (int i = 0; i < 60; i++)
+		{
+			g.run("wait 0.1");
+			string index = Host.format(g.get("Patroller", "TankControlHeart.tacticsControl.tacticsWaypoint.currentWaypointIndex"));
+			if (!route.EndsWith(index)) route += index;
+			scanned |= at("Patroller").z == -5 && Mathf.Abs(Host.find("PatHead").transform.localEulerAngles.y - 60) < 1;
+		}
+		Assert.Equal("2101210", route);
+		Assert.True(scanned);
+		Assert.Equal(EnemyMode.Patrol, mode("Patroller"));
+		g.noErrors();
+	}
+
 	// job 5: the turret turns in quarter steps, and once it stands toward Clark the beam hits and kills him
 	[Fact]
 	public void theTurretTurnsInQuarterStepsAndTheBeamKillsClark()
@@ -185,26 +205,6 @@ public class EnemiesTests
 		g.run("wait 6");
 		Assert.Equal(270f, yaw("NarrTurret"));
 		Assert.Equal(EnemyMode.Guard, mode("Narr"));
-		g.noErrors();
-	}
-
-	// job 4: the patroller walks its waypoints 2, 1, 0, 1, 2... (PingPong) and scans 60 degrees at the first one
-	[Fact]
-	public void thePatrollerWalksItsRouteAndScansAtItsWaypoint()
-	{
-		Game g = level();
-		string route = "";
-		bool scanned = false;
-		for (int i = 0; i < 60; i++)
-		{
-			g.run("wait 0.1");
-			string index = Host.format(g.get("Patroller", "TankControlHeart.tacticsControl.tacticsWaypoint.currentWaypointIndex"));
-			if (!route.EndsWith(index)) route += index;
-			scanned |= at("Patroller").z == -5 && Mathf.Abs(Host.find("PatHead").transform.localEulerAngles.y - 60) < 1;
-		}
-		Assert.Equal("2101210", route);
-		Assert.True(scanned);
-		Assert.Equal(EnemyMode.Patrol, mode("Patroller"));
 		g.noErrors();
 	}
 
