@@ -5,9 +5,9 @@ using Xunit;
 public class InputTests
 {
 	// level 1 of tests/scenes/input: Clark at 0,0,0 facing +z, a box at 5,0,5
-	static Game level(string pad = null, string scenes = "input", RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
+	static Game level(string pad = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, string main = null)
 	{
-		Game g = new Game(scenes, platform).run("wait 11");
+		Game g = new Game("input", platform, main: main).run("wait 11");
 		if (pad != null) g.run("joystick " + pad, "frames 2");
 		return g.run(platform == RuntimePlatform.Android ? "touch 640 630" : "key Return", "wait 6");
 	}
@@ -72,7 +72,7 @@ public class InputTests
 	[Fact]
 	public void touchesOnTheHudDriveClark()
 	{
-		Game g = level(null, "input_touch", RuntimePlatform.Android);
+		Game g = level(null, RuntimePlatform.Android, "targetDevice=Mobile");
 		Assert.Equal("Level001", Application.loadedLevelName);
 		g.run("touch 300 230 3", "wait 2", "touch 1126 179 3", "wait 2");
 		Assert.Equal(new Vector3(5, 0, 0), pos(g));
