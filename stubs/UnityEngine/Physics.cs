@@ -282,6 +282,7 @@ namespace UnityEngine
 			Collider bx = x.isBox ? x : y, cp = x.isBox ? y : x;
 			Vector3 a, b; float r;
 			cp.capsule(out a, out b, out r);
+			if (a == b) return boxDistance(bx, a) < r - skin;
 			// the distance from a point of the segment to the box is convex along it
 			float lo = 0, hi = 1;
 			for (int i = 0; i < 40; i++)

@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+// NPCs: tests/scenes/npcs (drones round Clark at 0,0,0), npcs/cranes (cranes, father, rocket, hopter, tentacles, effects), npcs/mother
+public class NpcsTests
+{
+	// the level from the main menu's Play, then the given commands
+	static Game play(string scenes, params string[] commands)
+	{
+		return new Game(scenes).run("wait 12", "key Return", "wait 1").run(commands);
+	}
+
+	static Vector3 pos(Game g, string name) { return (Vector3)g.get(name, "Transform.position"); }
+
+	static object brain(Game g, string drone, string member) { return g.get(drone, "NPCDroneControlBrain." + member); }
+
+	[Fact]
+	public void droneWalksTheFreeCorridorCellByCellAndTurnsShortOfClark()
+	{
+		Game g = play("npcs", "wait 3");
+		Vector3 p = pos(g, "D1Move");
+		Assert.True(p.x < 17 && p.x > 10 && p.z == 0, p.ToString());
+		g.run("wait 5.8");
+		p = pos(g, "D1Move");
+		Assert.True(p.x == 5 && p.z < 0 && p.z > -5, p.ToString());
+		Assert.Equal(270f, ((Vector3)g.get("D1Turret", "Transform.eulerAngles")).y, 1);
+		g.noErrors();
+	}
+}
