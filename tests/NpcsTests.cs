@@ -26,4 +26,23 @@ public class NpcsTests
 		Assert.Equal(270f, ((Vector3)g.get("D1Turret", "Transform.eulerAngles")).y, 1);
 		g.noErrors();
 	}
+
+	[Fact]
+	public void programmedDroneFollowsItsColourAndClimbsTheRamp()
+	{
+		Game g = play("npcs", "wait 6");
+		Assert.Equal(DroneMode.Program, brain(g, "D2", "droneMode"));
+		Assert.Equal(DroneColor.GuideColorA, brain(g, "D2", "droneColor"));
+		Vector3 p = pos(g, "D2Move");
+		Assert.True(p.x > 40 && p.z == 30, p.ToString());
+		g.run("wait 5");
+		p = pos(g, "D2Move");
+		Assert.True(p.y > 1 && p.y < 4.7f, p.ToString());
+		Assert.Equal(28.1f, ((Vector3)g.get("D2Lift", "Transform.eulerAngles")).z, 1);
+		g.run("wait 3");
+		p = pos(g, "D2Move");
+		Assert.True(p.x > 55 && p.z == 30 && Mathf.Abs(p.y - 4.7f) < 0.01f, p.ToString());
+		Assert.Equal(0f, ((Vector3)g.get("D2Lift", "Transform.eulerAngles")).z, 1);
+		g.noErrors();
+	}
 }
