@@ -45,4 +45,20 @@ public class NpcsTests
 		Assert.Equal(0f, ((Vector3)g.get("D2Lift", "Transform.eulerAngles")).z, 1);
 		g.noErrors();
 	}
+
+	[Fact]
+	public void droneDocksInTheSocketToPowerItAndScrewsOutWhenItIsSwitchedOff()
+	{
+		Game g = play("npcs", "wait 18");
+		Assert.Equal(DroneMode.Docked, brain(g, "D2", "droneMode"));
+		Assert.True((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
+		Assert.True((bool)g.get("D2Grab", "MeshRenderer.enabled"));
+		g.run("key S", "wait 1");
+		Assert.False((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
+		Assert.Equal(DroneMode.Free, brain(g, "D2", "droneMode"));
+		g.run("wait 3");
+		Assert.NotEqual(new Vector3(60, 4.7f, 30), pos(g, "D2Move"));
+		Assert.Equal(SwitchStatus.disconnected, g.get("Socket", "SwitchDroneSocket.switchState"));
+		g.noErrors();
+	}
 }
