@@ -61,4 +61,21 @@ public class NpcsTests
 		Assert.Equal(SwitchStatus.disconnected, g.get("Socket", "SwitchDroneSocket.switchState"));
 		g.noErrors();
 	}
+
+	[Fact]
+	public void droneCarriedByClarkStopsAndFloundersThenWalksOnAfterRelease()
+	{
+		Game g = play("npcs", "key RightArrow", "wait 6.5", "key Space", "frames 2");
+		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.Grappled, brain(g, "D1", "behaviour"));
+		Assert.True(((Animation)g.get("D1Lift", "Animation")).IsPlaying("floundering"));
+		g.run("wait 2");
+		Assert.Equal(new Vector3(5, 1.9f, 0), pos(g, "D1Lift"));
+		g.run("key Space", "frames 2");
+		Assert.Equal(new Vector3(5, 0, 0), pos(g, "D1Move"));
+		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.ReleasingGrapple, brain(g, "D1", "behaviour"));
+		g.run("wait 1");
+		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.None, brain(g, "D1", "behaviour"));
+		Assert.NotEqual(new Vector3(5, 0, 0), pos(g, "D1Move"));
+		g.noErrors();
+	}
 }
