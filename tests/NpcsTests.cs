@@ -78,4 +78,29 @@ public class NpcsTests
 		Assert.NotEqual(new Vector3(5, 0, 0), pos(g, "D1Move"));
 		g.noErrors();
 	}
+
+	[Fact]
+	public void poweredStationRepairsTheBrokenDroneClarkSetsInAndLetsItOut()
+	{
+		Game g = play("npcs", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 1");
+		Assert.Equal(DroneMode.Repairing, brain(g, "D3", "droneMode"));
+		Assert.True((bool)g.get("StationA", "CapsuleCollider.enabled"));
+		g.run("wait 4.5");
+		Assert.Equal(DroneMode.Free, brain(g, "D3", "droneMode"));
+		Assert.False((bool)g.get("StationB", "CapsuleCollider.enabled"));
+		g.run("wait 3");
+		Assert.True(pos(g, "D3Move").x < -5);
+		g.noErrors();
+	}
+
+	[Fact]
+	public void darkDroneLostToABeamLeavesAndSilencesItsAlertZone()
+	{
+		Game g = play("npcs", "key S", "wait 3");
+		Assert.True((bool)g.get("Siren", "EnemyAlertZone.inAlert"));
+		g.run("wait 2.2");
+		Assert.Equal(10000f, pos(g, "DDMove").y);
+		Assert.False((bool)g.get("Siren", "EnemyAlertZone.inAlert"));
+		g.noErrors();
+	}
 }

@@ -367,7 +367,7 @@ public class SwitchableDroneRepair : SwitchablePattern, SwitchRespawnInterface {
 			{
 				droneBrainControl = (NPCDroneControlBrain)droneAnchorControl.getDroneBrainControl();
 				droneBrainControl.setConnectedRapairStation(this);
-				if(droneBrainControl.droneMode == DroneMode.Free)
+				if(droneBrainControl.droneMode == DroneMode.Broken)
 				{
 					if (isPowered)
 					{
