@@ -103,4 +103,37 @@ public class NpcsTests
 		Assert.False((bool)g.get("Siren", "EnemyAlertZone.inAlert"));
 		g.noErrors();
 	}
+
+	[Fact]
+	public void droneHeldInABeamMeltsAndRespawnsAtItsStart()
+	{
+		Game g = play("npcs", "wait 9.3");
+		Assert.True(pos(g, "D1Move").z < -2);
+		g.run("wait 1");
+		Assert.Equal(new Vector3(20, 0, 0), pos(g, "D1Move"));
+		Assert.Equal(DroneMode.Free, brain(g, "D1", "droneMode"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void losingTheMissionDroneKillsClarkAndResetsTheLevel()
+	{
+		Game g = play("npcs", "wait 1", "key Space", "frames 3", "key W", "wait 1");
+		Assert.Equal(10000f, pos(g, "D3Move").y);
+		Assert.False((bool)g.get("Clark", "ClarkControlBrain.controlsActive"));
+		g.run("wait 2");
+		Assert.Equal(Vector3.zero, pos(g, "Clark"));
+		Assert.Equal(new Vector3(0, 0, 5), pos(g, "D3Move"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void missionDroneKeepsItsRespawnPointAndModeInTheSaveFile()
+	{
+		play("npcs", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 8", "quit");
+		Game g = new Game("npcs", keepSave: true).run("wait 12", "key Return", "wait 1");
+		Assert.Equal(new Vector3(-10, 0, 0), pos(g, "D3Move"));
+		Assert.Equal(DroneMode.Free, brain(g, "D3", "droneMode"));
+		g.noErrors();
+	}
 }
