@@ -52,6 +52,7 @@ public class NpcsTests
 		Game g = play("npcs", "wait 18");
 		Assert.Equal(DroneMode.Docked, brain(g, "D2", "droneMode"));
 		Assert.True((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
+		Assert.True(((Animation)g.get("Grinder", "Animation")).IsPlaying("grind"));
 		Assert.True((bool)g.get("D2Grab", "MeshRenderer.enabled"));
 		g.run("key S", "wait 1");
 		Assert.False((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
@@ -134,6 +135,36 @@ public class NpcsTests
 		Game g = new Game("npcs", keepSave: true).run("wait 12", "key Return", "wait 1");
 		Assert.Equal(new Vector3(-10, 0, 0), pos(g, "D3Move"));
 		Assert.Equal(DroneMode.Free, brain(g, "D3", "droneMode"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void clarkCannotStepIntoTheCellADroneReserves()
+	{
+		Game g = play("npcs", "key W", "wait 1");
+		Assert.Equal(Vector3.zero, pos(g, "Clark"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void cellTriggerPowersWhileTheDroneIsInsideIt()
+	{
+		Game g = play("npcs");
+		Assert.False((bool)g.get("Stay", "SwitchablePattern.isPowered"));
+		g.run("wait 3");
+		Assert.True((bool)g.get("Stay", "SwitchablePattern.isPowered"));
+		g.run("wait 3");
+		Assert.False((bool)g.get("Stay", "SwitchablePattern.isPowered"));
+	}
+
+	[Theory]
+	[InlineData(false, -10f)]
+	[InlineData(true, -15f)]
+	public void carryGateLetsClarkThroughOnlyWithADrone(bool carry, float stop)
+	{
+		Game g = play("npcs", carry ? "key Space" : "wait 0", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1");
+		Assert.Equal(new Vector3(0, 0, stop), pos(g, "Clark"));
+		Assert.Equal(!carry, g.printed("Played Event"));
 		g.noErrors();
 	}
 }
