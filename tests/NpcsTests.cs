@@ -14,6 +14,8 @@ public class NpcsTests
 
 	static object brain(Game g, string drone, string member) { return g.get(drone, "NPCDroneControlBrain." + member); }
 
+	static bool playing(Game g, string name, string clip) { return ((Animation)g.get(name, "Animation")).IsPlaying(clip); }
+
 	[Fact]
 	public void droneWalksTheFreeCorridorCellByCellAndTurnsShortOfClark()
 	{
@@ -165,6 +167,52 @@ public class NpcsTests
 		Game g = play("npcs", carry ? "key Space" : "wait 0", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1");
 		Assert.Equal(new Vector3(0, 0, stop), pos(g, "Clark"));
 		Assert.Equal(!carry, g.printed("Played Event"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void craneNarrationMovesTurnsPausesAndActs()
+	{
+		Game g = play("npcs/cranes", "wait 0.5");
+		Assert.Equal(new Vector3(10, 0, 15), pos(g, "C1"));
+		g.run("wait 1.6");
+		Assert.Equal(90f, ((Vector3)g.get("C1Turret", "Transform.eulerAngles")).y, 1);
+		Assert.Equal(NPCNarrativeBehaviour.PauseShort, g.get("C1", "NPCCraneControlBrain.narrativeBehaviour"));
+		g.run("wait 1");
+		Assert.True(playing(g, "C1Turret", "wave"));
+		g.run("wait 2");
+		Assert.True(playing(g, "C1Turret", "dance"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void craneTalksWhenClarkStepsIntoItsActionTrigger()
+	{
+		Game g = play("npcs/cranes", "key W", "wait 1");
+		Assert.True(playing(g, "C2Turret", "talk"));
+		Assert.False((bool)g.get("C2Talk", "BoxCollider.enabled"));
+	}
+
+	[Fact]
+	public void craneWalkingIntoABeamExplodesAndPlaysItsDeathTimeline()
+	{
+		Game g = play("npcs/cranes", "key A", "wait 1.5");
+		Assert.Equal(1000f, pos(g, "C2").y);
+		Assert.Equal(NPCMode.Off, g.get("C2", "NPCCraneControlBrain.mode"));
+		Assert.True(g.printed("Played Event"));
+		Assert.True((bool)g.get("Boom(Clone)", "NPCExplosion.cleanUpExplosion"));
+		g.run("wait 8");
+		Assert.Throws<System.ArgumentException>(() => g.get("Boom(Clone)", "NPCExplosion.enabled"));
+		g.noErrors();
+	}
+
+	[Fact]
+	public void craneCheckpointIsSavedAndRestored()
+	{
+		play("npcs/cranes", "wait 5", "key S", "wait 1", "quit");
+		Game g = new Game("npcs/cranes", keepSave: true).run("wait 12", "key Return", "wait 1");
+		Assert.Equal(new Vector3(10, 0, 15), pos(g, "C1"));
+		Assert.True(playing(g, "C1Turret", "dance"));
 		g.noErrors();
 	}
 }
