@@ -215,4 +215,27 @@ public class NpcsTests
 		Assert.True(playing(g, "C1Turret", "dance"));
 		g.noErrors();
 	}
+
+	[Fact]
+	public void rocketStartedBySwitchWalksItsMovesCellByCellWithItsEyeOnClark()
+	{
+		Game g = play("npcs/cranes", "key D", "wait 1.5");
+		Vector3 p = pos(g, "Rocket");
+		Assert.True(p.x == 20 && p.z < -10.5f && p.z > -15, p.ToString());
+		Vector3 look = pos(g, "Clark") - pos(g, "RocketEye");
+		Assert.Equal((Mathf.Atan2(look.x, look.z) * Mathf.Rad2Deg + 360) % 360, ((Vector3)g.get("RocketEye", "Transform.eulerAngles")).y, 0);
+		g.run("wait 7");
+		Assert.Equal(new Vector3(30, 0, -15), pos(g, "Rocket"));
+		Assert.False((bool)g.get("Rocket", "NPCRocketControlBrain.enabled"));
+	}
+
+	[Fact]
+	public void rocketStopsWhenSwitchedOff()
+	{
+		Game g = play("npcs/cranes", "key D", "wait 1.5", "key D", "wait 0.5");
+		Vector3 p = pos(g, "Rocket");
+		g.run("wait 1");
+		Assert.Equal(p, pos(g, "Rocket"));
+		Assert.True(p.z > -15);
+	}
 }

@@ -60,6 +60,7 @@ internal class NPCRocketControlBase : MonoBehaviour {
 		
 		if ( isMoving ) {
 			translateBasePosition( moveIntention );
+			intentionResult = !isMoving;
 		}
 		
 		return intentionResult;
