@@ -238,4 +238,19 @@ public class NpcsTests
 		Assert.Equal(p, pos(g, "Rocket"));
 		Assert.True(p.z > -15);
 	}
+
+	[Fact]
+	public void hopterStartedByItsEventRunsItsSteps()
+	{
+		Game g = play("npcs/cranes", "wait 4");
+		Vector3 p = pos(g, "Hopter");
+		Assert.True(p.x > -20 && p.x < -15 && p.y == 5 && p.z == -15, p.ToString());
+		Assert.Equal(90f, ((Vector3)g.get("Hopter", "Transform.eulerAngles")).y, 1);
+		Assert.Equal(p, pos(g, "HopterBox"));
+		g.run("wait 4.5");
+		Assert.Equal(new Vector3(-30, 0, -30), pos(g, "Hopter"));
+		Assert.Equal(new Vector3(-15, 0, -15), pos(g, "HopterBox"));
+		Assert.Equal(10, g.get("Hopter", "NPCHopterControlBrain.moveStep"));
+		Assert.False((bool)g.get("Hopter", "NPCHopterControlBrain.enabled"));
+	}
 }
