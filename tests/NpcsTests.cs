@@ -14,6 +14,14 @@ public class NpcsTests
 
 	static object brain(Game g, string drone, string member) { return g.get(drone, "NPCDroneControlBrain." + member); }
 
+	// Clark's steps: a key, then the frames a step takes
+	static string[] steps(string key, int n)
+	{
+		string[] c = new string[2 * n];
+		for (int i = 0; i < n; i++) { c[2 * i] = "key " + key; c[2 * i + 1] = "frames 25"; }
+		return c;
+	}
+
 	static bool playing(Game g, string name, string clip) { return ((Animation)g.get(name, "Animation")).IsPlaying(clip); }
 
 	[Fact]
@@ -252,5 +260,72 @@ public class NpcsTests
 		Assert.Equal(new Vector3(-15, 0, -15), pos(g, "HopterBox"));
 		Assert.Equal(10, g.get("Hopter", "NPCHopterControlBrain.moveStep"));
 		Assert.False((bool)g.get("Hopter", "NPCHopterControlBrain.enabled"));
+	}
+
+	[Fact]
+	public void motherFightUnfoldsRunsItsFourStagesAndExtendsTheBridge()
+	{
+		Game g = play("npcs/mother", "wait 13");
+		Assert.False((bool)g.get("Mother", "MotherControlHeart.enabled"));
+		g.run("wait 4.5");
+		Assert.Equal(1000f, pos(g, "E0").y);
+		Assert.Equal(1000f, pos(g, "E1").y);
+		Assert.Equal(1000f, pos(g, "R0").y);
+		Assert.False((bool)g.get("F0", "CapsuleCollider.enabled"));
+		g.run(steps("D", 4)).run(steps("S", 4));
+		Assert.Equal(1, g.get("Mother", "MotherControlStage.currentSectorIndex"));
+		g.run("wait 6");
+		Assert.Equal(90f, ((Vector3)g.get("MotherBase", "Transform.eulerAngles")).y, 1);
+		Assert.Equal(1000f, pos(g, "E3").y);
+		g.run(steps("S", 4)).run(steps("A", 4)).run("wait 6").run(steps("A", 4)).run(steps("W", 4));
+		Assert.Equal(3, g.get("Mother", "MotherControlStage.currentSectorIndex"));
+		g.run("wait 12");
+		Assert.Equal(1000f, pos(g, "E7").y);
+		Assert.Equal(1000f, pos(g, "MotherCore").y);
+		Assert.True(pos(g, "Bridge").z > -25);
+		g.noErrors();
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void tentacleHeldDownByABoxRisesWhenItIsTakenZapsClarkInRangeAndFalls(bool walkAway)
+	{
+		Game g = play("npcs/mother", "wait 17.5");
+		Assert.Equal(-10f, pos(g, "TentacleArm").y);
+		g.run("key LeftArrow", "wait 0.6", "key Space", "frames 5").run(steps(walkAway ? "S" : "RightArrow", 2));
+		float top = -10, low = 0;
+		for (int i = 0; i < 20; i++)
+		{
+			g.run("wait 0.25");
+			top = Mathf.Max(top, pos(g, "TentacleArm").y);
+			low = Mathf.Min(low, pos(g, "TentacleArm").y);
+		}
+		Assert.Equal(0f, top);
+		if (walkAway)
+		{
+			Assert.True(low < -5);
+			Assert.True((bool)g.get("Clark", "ClarkControlBrain.controlsActive"));
+		}
+		else
+		{
+			// Clark zapped: the fight is reset to its first stage
+			Assert.True(g.printed("GUI DrawTexture"));
+			Assert.Equal(new Vector3(0, 0, 20), pos(g, "Clark"));
+			Assert.Equal(new Vector3(-5, 0, 20), pos(g, "Lid"));
+			Assert.Equal(new Vector3(0, 3, 0), pos(g, "R0"));
+			Assert.True((bool)g.get("F0", "CapsuleCollider.enabled"));
+		}
+	}
+
+	[Fact]
+	public void motherFightResumesFromTheSaveFile()
+	{
+		play("npcs/mother", "wait 16", "quit");
+		Game g = new Game("npcs/mother", keepSave: true).run("wait 12", "key Return", "wait 1");
+		Assert.True((bool)g.get("Mother", "MotherControlHeart.enabled"));
+		Assert.Equal(0, g.get("Mother", "MotherControlStage.currentSectorIndex"));
+		Assert.Equal(2000f, pos(g, "MotherAnimated").y);
+		g.noErrors();
 	}
 }

@@ -394,7 +394,7 @@ namespace UnityEngine
 
 		private static void tell(Collider self, Collider other, string message)
 		{
-			if (self.destroyed || other.destroyed) return;
+			if (self.destroyed || other.destroyed || !self.live || !other.live) return; // a collider switched off by an earlier message of this step hears no more
 			List<GameObject> targets = new List<GameObject> { self.gameObject };
 			Rigidbody r = self.attachedRigidbody;
 			if (r != null && r.gameObject != self.gameObject) targets.Add(r.gameObject);
