@@ -328,4 +328,16 @@ public class NpcsTests
 		Assert.Equal(2000f, pos(g, "MotherAnimated").y);
 		g.noErrors();
 	}
+
+	[Fact]
+	public void fatherTalksGesturesAndIdlesAsHisNarrationAsks()
+	{
+		Game g = play("npcs/cranes");
+		Assert.True(playing(g, "Father", "FatherTalk"));
+		g.run("wait 3.5");
+		Assert.True(playing(g, "Father", "FatherIdle"));
+		g.run("wait 2.5");
+		Assert.True(playing(g, "Father", "FatherIdle_NoYawn"));
+		Assert.Equal(NPCMode.Idle, g.get("Father", "NPCFatherControl.mode"));
+	}
 }
