@@ -340,4 +340,22 @@ public class NpcsTests
 		Assert.True(playing(g, "Father", "FatherIdle_NoYawn"));
 		Assert.Equal(NPCMode.Idle, g.get("Father", "NPCFatherControl.mode"));
 	}
+
+	[Fact]
+	public void decorationsAndTestScriptsRunAsWired()
+	{
+		Game g = play("npcs/cranes");
+		Assert.True(playing(g, "Dancer", "idleStand"));
+		Assert.True(playing(g, "AnimTest", "spin"));
+		Vector3 turn = (Vector3)g.get("Dancer", "Transform.eulerAngles");
+		Vector2 sheet = (Vector2)g.get("Sparkle", "MeshRenderer.sharedMaterial.mainTextureOffset");
+		g.run("wait 2");
+		Assert.NotEqual(turn, g.get("Dancer", "Transform.eulerAngles"));
+		Assert.NotEqual(sheet, g.get("Sparkle", "MeshRenderer.sharedMaterial.mainTextureOffset"));
+		Assert.True((bool)g.get("Dialog1", "CUIDialogBox.enabled"));
+		g.run("wait 1");
+		Assert.False((bool)g.get("Dialog1", "CUIDialogBox.enabled"));
+		Assert.True((bool)g.get("Dialog2", "CUIDialogBox.enabled"));
+		g.noErrors();
+	}
 }
