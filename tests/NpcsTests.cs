@@ -93,7 +93,7 @@ public class NpcsTests
 	[Fact]
 	public void poweredStationRepairsTheBrokenDroneClarkSetsInAndLetsItOut()
 	{
-		Game g = play("npcs", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 1");
+		Game g = play("npcs", "wait 1", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 1");
 		Assert.Equal(DroneMode.Repairing, brain(g, "D3", "droneMode"));
 		Assert.True((bool)g.get("StationA", "CapsuleCollider.enabled"));
 		g.run("wait 4.5");
@@ -141,7 +141,7 @@ public class NpcsTests
 	[Fact]
 	public void missionDroneKeepsItsRespawnPointAndModeInTheSaveFile()
 	{
-		play("npcs", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 8", "quit");
+		play("npcs", "wait 1", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 8", "quit");
 		Game g = new Game("npcs", keepSave: true).run("wait 12", "key Return", "wait 1");
 		Assert.Equal(new Vector3(-10, 0, 0), pos(g, "D3Move"));
 		Assert.Equal(DroneMode.Free, brain(g, "D3", "droneMode"));
@@ -172,7 +172,7 @@ public class NpcsTests
 	[InlineData(true, -15f)]
 	public void carryGateLetsClarkThroughOnlyWithADrone(bool carry, float stop)
 	{
-		Game g = play("npcs", carry ? "key Space" : "wait 0", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1");
+		Game g = play("npcs", "wait 1", carry ? "key Space" : "wait 0", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1");
 		Assert.Equal(new Vector3(0, 0, stop), pos(g, "Clark"));
 		Assert.Equal(!carry, g.printed("Played Event"));
 		g.noErrors();
