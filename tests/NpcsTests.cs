@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// NPCs: tests/scenes/npcs (drones round Clark at 0,0,0), npcs/cranes (cranes, father, rocket, hopter, tentacles, effects), npcs/mother
+// NPCs: tests/scenes/npcs (drones round Clark at 0,0,0), npcs/cranes (cranes, father, rocket, hopter, effects), npcs/mother (the fight, tentacles)
 public class NpcsTests
 {
 	// the level from the main menu's Play, then the given commands
@@ -62,7 +62,7 @@ public class NpcsTests
 		Game g = play("npcs", "wait 18");
 		Assert.Equal(DroneMode.Docked, brain(g, "D2", "droneMode"));
 		Assert.True((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
-		Assert.True(((Animation)g.get("Grinder", "Animation")).IsPlaying("grind"));
+		Assert.True(playing(g, "Grinder", "grind"));
 		Assert.True((bool)g.get("D2Grab", "MeshRenderer.enabled"));
 		g.run("key S", "wait 1");
 		Assert.False((bool)g.get("Grinder", "SwitchableGrinder.isPowered"));
@@ -78,7 +78,7 @@ public class NpcsTests
 	{
 		Game g = play("npcs", "key RightArrow", "wait 6.5", "key Space", "frames 2");
 		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.Grappled, brain(g, "D1", "behaviour"));
-		Assert.True(((Animation)g.get("D1Lift", "Animation")).IsPlaying("floundering"));
+		Assert.True(playing(g, "D1Lift", "floundering"));
 		g.run("wait 2");
 		Assert.Equal(new Vector3(5, 1.9f, 0), pos(g, "D1Lift"));
 		g.run("key Space", "frames 2");
