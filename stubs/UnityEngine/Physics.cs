@@ -285,6 +285,7 @@ namespace UnityEngine
 			Collider bx = x.isBox ? x : y, cp = x.isBox ? y : x;
 			Vector3 a, b; float r;
 			cp.capsule(out a, out b, out r);
+			if (a == b) return boxDistance(bx, a) < r - skin;
 			// the distance from a point of the segment to the box is convex along it
 			float lo = 0, hi = 1;
 			for (int i = 0; i < 40; i++)
@@ -405,7 +406,7 @@ namespace UnityEngine
 
 		private static void tell(Collider self, Collider other, string message)
 		{
-			if (self.destroyed || other.destroyed) return;
+			if (self.destroyed || other.destroyed || !self.live || !other.live) return; // a collider switched off by an earlier message of this step hears no more
 			List<GameObject> targets = new List<GameObject> { self.gameObject };
 			Rigidbody r = self.attachedRigidbody;
 			if (r != null && r.gameObject != self.gameObject) targets.Add(r.gameObject);
