@@ -147,4 +147,42 @@ public class EventsTests
 		Assert.True(g.printed("unlockAchievement YOUR_GPGS_ACHIEVEMENT_ID_STRANGELOVE (newly unlocked)"));
 		Assert.True(g.printed("unlockAchievement YOUR_GPGS_ACHIEVEMENT_ID_SOKOBOT (newly unlocked)"));
 	}
+
+	// tests/scenes/npcs: the programmed drone N1 walks its corridor east; from 2 s its narration drives it a cell east,
+	// north, east and north, then hands it back to its own walk
+	[Fact]
+	public void aDroneMoveDrivesTheDroneCellByCellAndThenReleasesIt()
+	{
+		Game g = new Game("npcs").run("wait 12", "key Return", "wait 8");
+		Vector3 p = at(g, "N1Move");
+		Assert.True(p.x == -20f && p.z > 30f && p.z < 35f, p.ToString());
+		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.Narrated, g.get("N1", "NPCDroneControlBrain.behaviour"));
+		g.run("wait 4.5");
+		p = at(g, "N1Move");
+		Assert.True(p.x == -15f && p.z > 35f && p.z < 40f, p.ToString());
+		Assert.Equal(PatternDroneControlBrain.DroneBehaviour.None, g.get("N1", "NPCDroneControlBrain.behaviour"));
+	}
+
+	// tests/scenes/enemies: the narrated tank waits above its cell until its timeline drops it in, then talks
+	[Fact]
+	public void aSceneDropBringsTheEnemyDownBeforeItsTimelineGoesOn()
+	{
+		Game g = new Game("enemies").run("wait 12", "key Return", "wait 1");
+		Assert.Equal(20f, at(g, "Narr").y);
+		g.run("key D", "wait 0.5");
+		Assert.True(at(g, "Narr") == new Vector3(-25, 0, -30) && at(g, "NarrTowel") == new Vector3(-25, 0, -30));
+		Assert.Equal(NPCNarrativeBehaviour.Talk, g.get("Narr", "TankControlBrain.narrativeBehaviour"));
+	}
+
+	// on Android: the weight switch (on, off, on again), the repair station and the railer shot by the narrated tank
+	[Theory]
+	[InlineData("switches", "DELIVERY", "key W", "wait 1", "key S", "wait 1", "key W", "wait 1")]
+	[InlineData("npcs", "DRONEMECHANIC", "wait 1", "key Space", "frames 3", "key LeftArrow", "wait 1", "key Space", "wait 1")]
+	[InlineData("enemies", "ACCIDENTALREVENGE", "key D", "wait 7")]
+	public void theWeightTheRepairStationAndAnEnemyDeathUnlockTheirAchievementOnce(string scenes, string id, params string[] commands)
+	{
+		Game g = new Game(scenes, RuntimePlatform.Android).run("wait 12", "key Return", "wait 1").run(commands);
+		Assert.Equal("unlockAchievement YOUR_GPGS_ACHIEVEMENT_ID_" + id + " (newly unlocked)",
+			Assert.Single(g.output.FindAll(l => l.Contains("unlockAchievement"))).Split(": ")[1]);
+	}
 }

@@ -397,7 +397,7 @@ public class NPCDroneControlBrain : PatternDroneControlBrain
 				}
 			}
 			
-			if(behaviour != DroneBehaviour.ReleasingGrapple) {
+			if(behaviour != DroneBehaviour.ReleasingGrapple && behaviour != DroneBehaviour.Narrated) {
 				switch(droneMode) {
 					case DroneMode.Free:
 						if(behaviour == DroneBehaviour.Docking) {

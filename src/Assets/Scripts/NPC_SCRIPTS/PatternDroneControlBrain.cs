@@ -321,7 +321,7 @@ public class PatternDroneControlBrain : MonoBehaviour
 	
 	public virtual void setNarrated(bool narrated)
 	{
-		behaviour = DroneBehaviour.Narrated;
+		behaviour = narrated ? DroneBehaviour.Narrated : DroneBehaviour.None;
 	}
 	
 	public virtual void passNarrationEvent(GridDirection scriptedDirection, GenericCallback callback)
