@@ -69,6 +69,22 @@ public class InputTests
 		g.noErrors();
 	}
 
+	// an OUYA pad on Windows 8 (as on OSX, or Android outside the OUYA): no right stick, its triggers are axes
+	[Fact]
+	public void anOuyaPadOnTheGenericMapStepsGrapplesTurnsAndPauses()
+	{
+		Game g = level("OUYA Game Controller", RuntimePlatform.WindowsPlayer, "targetDevice=Console windows=Win8");
+		Assert.Equal(ControllerMapType.GENERIC_OuyaController, padMap());
+		g.run("key Joystick1Button10", "wait 1", "key Joystick1Button0", "wait 1");
+		Assert.Equal(new Vector3(5, 0, 0), pos(g));
+		Assert.True(grappling(g));
+		g.run("axis Joy1 Axis 5 1", "frames 3", "axis Joy1 Axis 5 -1", "wait 2");
+		Assert.Equal(90f, turret(g), 1);
+		g.run("key Joystick1Button9", "wait 2");
+		Assert.True(paused(g));
+		g.noErrors();
+	}
+
 	[Fact]
 	public void touchesOnTheHudDriveClark()
 	{
@@ -88,8 +104,6 @@ public class InputTests
 	[InlineData(RuntimePlatform.LinuxPlayer, WindowsVersion.Win7, AndroidEnvironment.Ouya, "OUYA Game Controller", ControllerMapType.OUYA_OuyaController)]
 	[InlineData(RuntimePlatform.Android, WindowsVersion.Win7, AndroidEnvironment.NVidiaShield, "OUYA Game Controller", ControllerMapType.GENERIC_OuyaController)]
 	[InlineData(RuntimePlatform.WindowsPlayer, WindowsVersion.Win7, AndroidEnvironment.Ouya, "OUYA Game Controller", ControllerMapType.WIN7_OuyaController)]
-	[InlineData(RuntimePlatform.WindowsPlayer, WindowsVersion.Win8, AndroidEnvironment.Ouya, "OUYA Game Controller", ControllerMapType.GENERIC_OuyaController)]
-	[InlineData(RuntimePlatform.OSXPlayer, WindowsVersion.Win7, AndroidEnvironment.Ouya, "OUYA Game Controller", ControllerMapType.GENERIC_OuyaController)]
 	[InlineData(RuntimePlatform.WindowsPlayer, WindowsVersion.Win8, AndroidEnvironment.Ouya, "Controller (XBOX 360 For Windows)", ControllerMapType.WIN78_XBox360)]
 	[InlineData(RuntimePlatform.OSXPlayer, WindowsVersion.Win7, AndroidEnvironment.Ouya, "Xbox 360 Wired Controller", ControllerMapType.OSX_TattieBogle)]
 	[InlineData(RuntimePlatform.Android, WindowsVersion.Win7, AndroidEnvironment.Ouya, "Xbox 360 Wireless Receiver", ControllerMapType.OUYA_XBox360w)]

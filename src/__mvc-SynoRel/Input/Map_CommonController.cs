@@ -245,6 +245,9 @@ public abstract class Map_CommonController {
                 }
                 break;
             case ControllerAxis.RX:
+                if (m_axis_RX == null) {
+                    break;
+                }
                 if (!m_invertRX) {
                     result = Input.GetAxisRaw(m_axis_RX);
                 } else {
@@ -252,6 +255,9 @@ public abstract class Map_CommonController {
                 }
                 break;
             case ControllerAxis.RY:
+                if (m_axis_RY == null) {
+                    break;
+                }
                 if (!m_invertRY) {
                     result = Input.GetAxisRaw(m_axis_RY);
                 } else {

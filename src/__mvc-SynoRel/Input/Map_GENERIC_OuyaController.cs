@@ -69,7 +69,7 @@ public class Map_GENERIC_OuyaController : Map_CommonController {
 
     private DPadType dPadType = DPadType.Button;
 
-    private TriggerType triggerType;
+    private TriggerType triggerType = TriggerType.Axis;
 
     public Map_GENERIC_OuyaController(ControllerMapType controllerType, int playerIndex, float triggerThreshold) {
         this.controllerType = controllerType;
@@ -81,8 +81,12 @@ public class Map_GENERIC_OuyaController : Map_CommonController {
         int num = playerIndex + 1;
         m_axis_LX = string.Format("Joy{0} Axis {1}", num, axis_LX);
         m_axis_LY = string.Format("Joy{0} Axis {1}", num, axis_LY);
-        m_axis_RX = string.Format("Joy{0} Axis {1}", num, axis_RX);
-        m_axis_RY = string.Format("Joy{0} Axis {1}", num, axis_RY);
+        if (axis_RX >= 0) {
+            m_axis_RX = string.Format("Joy{0} Axis {1}", num, axis_RX);
+        }
+        if (axis_RY >= 0) {
+            m_axis_RY = string.Format("Joy{0} Axis {1}", num, axis_RY);
+        }
         if (dPadType == DPadType.Axis || dPadType == DPadType.None) {
             m_axis_DX = string.Format("Joy{0} Axis {1}", num, axis_DX);
             m_axis_DY = string.Format("Joy{0} Axis {1}", num, axis_DY);
