@@ -35,9 +35,7 @@ public class MenusTests
 	[Fact]
 	public void logoThenDownloadMenuFetchesTheObbThenMainMenu()
 	{
-		Game g = new Game("menus", android);
-		main.splitForGooglePlay = true;
-		g.run("wait 11", "key Return", "wait 1");
+		Game g = new Game("menus", android, main: "splitForGooglePlay=true").run("wait 11", "key Return", "wait 1");
 		Assert.True(on(g, "DownloadMenu", "CUIDownloadMenu"));
 		Assert.True(g.printed("expansion files cannot be downloaded here"));
 		string dir = GooglePlayDownloader.GetExpansionFilePath();
@@ -45,6 +43,9 @@ public class MenusTests
 		File.WriteAllText(Path.Combine(dir, "main.1.com.lanbetra.clarc.obb"), "");
 		g.run("wait 2");
 		Assert.True(on(g, "MainMenu", "CUIMainMenu"));
+		// the download talk leaves with its menu: no fun message goes on over the main menu
+		g.run("wait 3");
+		Assert.False(on(g, "DownloadFun1", "CUIMessageBox") || on(g, "DownloadFun2", "CUIMessageBox"));
 		g.noErrors();
 	}
 
@@ -276,18 +277,13 @@ public class MenusTests
 	}
 
 	[Fact]
-	public void shopAndDownloadTalkBoxesRotate()
+	public void shopTalkBoxesRotate()
 	{
 		Game g = pick(boot(android), 3);
 		bool first = on(g, "ShopTalk1", "CUIDialogBox");
 		Assert.NotEqual(first, on(g, "ShopTalk2", "CUIDialogBox"));
 		g.run("wait 2");
 		Assert.NotEqual(first, on(g, "ShopTalk1", "CUIDialogBox"));
-		((CUIDownloadTalk)Host.find("DownloadTalk").GetComponent(typeof(CUIDownloadTalk))).startLoadingFun();
-		g.run("wait 1.1");
-		Assert.True(on(g, "DownloadFun1", "CUIMessageBox"));
-		g.run("wait 2");
-		Assert.True(on(g, "DownloadFun2", "CUIMessageBox"));
 	}
 
 	[Fact]

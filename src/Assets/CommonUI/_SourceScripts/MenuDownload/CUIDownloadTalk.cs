@@ -38,9 +38,9 @@ public class CUIDownloadTalk : MonoBehaviour
     public void stopLoadingFun()
     {
         loadingFun = false;
+        StopAllCoroutines();
         if (currentMessageIndex >= 0)
         {
-            StopAllCoroutines();
             funMessages[currentMessageIndex].setMessageActivity(false);
             currentMessageIndex = -1;
         }
