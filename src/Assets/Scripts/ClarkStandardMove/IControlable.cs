@@ -2,5 +2,4 @@ using UnityEngine;
 
 public interface IControlable
 {
-    void reactOnInput(PlayerInput playerInput);
 }

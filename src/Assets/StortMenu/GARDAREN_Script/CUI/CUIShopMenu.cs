@@ -526,7 +526,10 @@ public class CUIShopMenu : CUIManagerButtons
 		{
 			offerSprite.showSprite(false);
 
-			if(this.purchaseManager != null) purchaseManager.disconnectStore();
+			if(this.purchaseManager != null)
+			{
+				purchaseManager.disconnectStore();
+			}
 
 			shopTalk.stopIAPMessages();
 		}
