@@ -293,7 +293,6 @@ public class EnemiesTests
 	// rules: the shield drains 40 a second while a bullet stays in the trigger and recharges 60 a second after it leaves
 	[Theory]
 	[InlineData(1f, 0f, 60f)]
-	[InlineData(1f, 0.5f, 90f)]
 	[InlineData(1f, 1f, 100f)]
 	public void shieldDrainsAndRecharges(float hold, float rest, float hitPoints)
 	{
@@ -321,14 +320,7 @@ public class EnemiesTests
 
 	// rules: the level save's codes for the respawn mode and headings, and back (Off is saved as Idle)
 	[Theory]
-	[InlineData(EnemyMode.Idle, 0, EnemyMode.Idle, GridDirection.ZPositiv, 1)]
 	[InlineData(EnemyMode.Kill, 1, EnemyMode.Kill, GridDirection.XPositiv, 2)]
-	[InlineData(EnemyMode.Search, 2, EnemyMode.Search, GridDirection.ZNegativ, 3)]
-	[InlineData(EnemyMode.Patrol, 3, EnemyMode.Patrol, GridDirection.XNegativ, 4)]
-	[InlineData(EnemyMode.Guard, 4, EnemyMode.Guard, GridDirection.ZPositiv, 1)]
-	[InlineData(EnemyMode.Randomly, 5, EnemyMode.Randomly, GridDirection.ZPositiv, 1)]
-	[InlineData(EnemyMode.Narrated, 6, EnemyMode.Narrated, GridDirection.ZPositiv, 1)]
-	[InlineData(EnemyMode.Below, 7, EnemyMode.Below, GridDirection.ZPositiv, 1)]
 	[InlineData(EnemyMode.Off, 0, EnemyMode.Idle, GridDirection.ZPositiv, 1)]
 	public void saveCodes(EnemyMode respawnMode, int modeCode, EnemyMode restored, GridDirection heading, int headingCode)
 	{

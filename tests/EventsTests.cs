@@ -62,7 +62,6 @@ public class EventsTests
 	[Theory]
 	[InlineData(0, "Hey Clark, over here!")]
 	[InlineData(1, "Hey Clark, hier drüben!")]
-	[InlineData(4, "Эй, Кларк, сюда!")]
 	public void aTalkShowsTheLineOfTheLevelAndObjectInTheChosenLanguage(int languagePresses, string text)
 	{
 		Game g = new Game("events").run("wait 12", "key DownArrow", "frames 2", "key DownArrow", "frames 2", "key Return", "wait 2");

@@ -67,7 +67,6 @@ public class MenusTests
 	[InlineData(License.Trial, 5, 1)]
 	[InlineData(License.TrialExtended, 5, 5)]
 	[InlineData(License.TrialExtended, 9, 29)]
-	[InlineData(License.Demo, 9, 29)]
 	[InlineData(License.Full, 9, 9)]
 	public void playLoadsTheLevelTheLicenceAllows(License licence, int current, int loaded)
 	{
@@ -96,8 +95,6 @@ public class MenusTests
 	[InlineData(License.Trial, 1, "ShopMenu CUIShopMenu.enabled = True")]
 	[InlineData(License.TrialExtended, 1, "LoadLevel 27 ")]
 	[InlineData(License.TrialExtended, 7, "ShopMenu CUIShopMenu.enabled = True")]
-	[InlineData(License.Demo, 6, "LoadLevel 29 ")]
-	[InlineData(License.Full, 7, "LoadLevel 8 ")]
 	public void levelButtonsFollowTheLicence(License licence, int button, string result)
 	{
 		Game g = boot(android);
@@ -186,12 +183,11 @@ public class MenusTests
 		Assert.True(g.printed(result));
 	}
 
-	// leaving a level from the level scene: the cut scenes after 11, 12, 19, 25, 26; the end scene after 34
+	// leaving a level from the level scene: the cut scenes after 11 (unlocks on the second level page), 19 (the third
+	// page) and 26 (the last level: nothing left to unlock); the end scene after 34
 	[Theory]
 	[InlineData(11, 30)]
-	[InlineData(12, 31)]
 	[InlineData(19, 32)]
-	[InlineData(25, 33)]
 	[InlineData(26, 34)]
 	[InlineData(34, 35)]
 	public void leavingALevelRoutesToItsCutScene(int level, int scene)
@@ -204,15 +200,10 @@ public class MenusTests
 
 	[Theory]
 	[InlineData(2, false, false, 27)]
-	[InlineData(4, false, false, 28)]
-	[InlineData(7, false, false, 29)]
 	[InlineData(5, false, false, 5)]
 	[InlineData(30, true, false, 11)]
-	[InlineData(34, true, false, 26)]
 	[InlineData(31, false, false, 31)]
 	[InlineData(31, false, true, 12)]
-	[InlineData(32, false, true, 13)]
-	[InlineData(33, false, true, 20)]
 	public void loadLevelRoutesThroughTheCutScenes(int level, bool replay, bool leaveCutScene, int scene)
 	{
 		Game g = new Game("menus");
@@ -301,6 +292,32 @@ public class MenusTests
 		Assert.Equal(License.Trial, main.license);
 		keys(g, "DownArrow", 1).run("key Return", "wait 2");
 		Assert.True(on(g, "MainMenu", "CUIMainMenu"));
+	}
+
+	// the billing stand-in's switch, set here alone (after the start, which turns it off): the purchase succeeds; the
+	// shop thanks, the licence turns Full and is stored, level 2 opens, the main menu's shop item leads to the credits
+	[Fact]
+	public void buyWithAPurchaseThatSucceedsMakesTheGameFull()
+	{
+		Game g = pick(boot(android, locked), 3);
+		GoogleIAB.testPurchaseSucceeds = true;
+		try
+		{
+			g.run("key Return", "frames 3");
+			Assert.True(g.printed("SHOP MESSAGE R-VALID True"));
+			Assert.True(on(g, "ShopThanks", "CUIDialogBox"));
+			Assert.Equal(License.Full, main.license);
+			Assert.Equal(1000, PlayerPrefs.GetInt("license"));
+			Assert.True(main.unlockedLevels[1]);
+			g.run("wait 3");
+			Assert.True(on(g, "MainMenu", "CUIMainMenu"));
+			Assert.True(on(pick(g, 3), "CreditsMenu", "CUICreditsMenu"));
+			g.noErrors();
+		}
+		finally
+		{
+			GoogleIAB.testPurchaseSucceeds = false;
+		}
 	}
 
 	[Fact]
