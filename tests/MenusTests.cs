@@ -296,24 +296,18 @@ public class MenusTests
 	public void buyWithAPurchaseThatSucceedsMakesTheGameFull()
 	{
 		Game g = pick(boot(android, locked), 3);
+		// the test's own call; the next game starts with the stand-in's statics reset
 		GoogleIAB.testPurchaseSucceeds = true;
-		try
-		{
-			g.run("key Return", "frames 3");
-			Assert.True(g.printed("SHOP MESSAGE R-VALID True"));
-			Assert.True(on(g, "ShopThanks", "CUIDialogBox"));
-			Assert.Equal(License.Full, main.license);
-			Assert.Equal(1000, PlayerPrefs.GetInt("license"));
-			Assert.True(main.unlockedLevels[1]);
-			g.run("wait 3");
-			Assert.True(on(g, "MainMenu", "CUIMainMenu"));
-			Assert.True(on(pick(g, 3), "CreditsMenu", "CUICreditsMenu"));
-			g.noErrors();
-		}
-		finally
-		{
-			GoogleIAB.testPurchaseSucceeds = false;
-		}
+		g.run("key Return", "frames 3");
+		Assert.True(g.printed("SHOP MESSAGE R-VALID True"));
+		Assert.True(on(g, "ShopThanks", "CUIDialogBox"));
+		Assert.Equal(License.Full, main.license);
+		Assert.Equal(1000, PlayerPrefs.GetInt("license"));
+		Assert.True(main.unlockedLevels[1]);
+		g.run("wait 3");
+		Assert.True(on(g, "MainMenu", "CUIMainMenu"));
+		Assert.True(on(pick(g, 3), "CreditsMenu", "CUICreditsMenu"));
+		g.noErrors();
 	}
 
 	[Fact]
