@@ -29,7 +29,7 @@ public class EnemiesTests
 
 	static float yaw(string name)
 	{
-		return Mathf.Round(Host.find(name).transform.eulerAngles.y);
+		return (float)Math.Round(Host.find(name).transform.eulerAngles.y);
 	}
 
 	static bool shows(string name)

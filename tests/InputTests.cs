@@ -143,7 +143,7 @@ public class InputTests
 	public void stickAnglesPickTheStep(string xAxis, string yAxis, float angle, float x, float z)
 	{
 		float r = angle * Mathf.Deg2Rad;
-		Game g = level("Xbox 360 Controller").run("axis Joy1 Axis " + xAxis + " " + Mathf.Cos(r), "axis Joy1 Axis " + yAxis + " " + -Mathf.Sin(r),
+		Game g = level("Xbox 360 Controller").run("axis Joy1 Axis " + xAxis + " " + (float)System.Math.Cos(r), "axis Joy1 Axis " + yAxis + " " + -(float)System.Math.Sin(r),
 			"frames 3", "axis Joy1 Axis " + xAxis + " 0", "axis Joy1 Axis " + yAxis + " 0", "wait 2");
 		Assert.Equal(new Vector3(x, 0, z), pos(g));
 	}

@@ -22,7 +22,7 @@ public class NpcsTests
 		return c;
 	}
 
-	static bool playing(Game g, string name, string clip) { return ((Animation)g.get(name, "Animation")).IsPlaying(clip); }
+	static bool playing(Game g, string name, string clip) { return ((Animation)g.get(name, "Animation"))[clip].playing; }
 
 	[Fact]
 	public void droneWalksTheFreeCorridorCellByCellAndTurnsShortOfClark()

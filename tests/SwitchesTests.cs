@@ -120,8 +120,8 @@ public class SwitchesTests
 		for (int i = 0; i < 16; i++)
 		{
 			g.run("wait 0.5");
-			cart.Add(Mathf.Round(pos(g, "Cart").z));
-			turret.Add(Mathf.Round(((Vector3)g.get("Turret", "Transform.eulerAngles")).y));
+			cart.Add((float)Math.Round(pos(g, "Cart").z));
+			turret.Add((float)Math.Round(((Vector3)g.get("Turret", "Transform.eulerAngles")).y));
 		}
 		Assert.True(cart.Min <= 1 && cart.Max >= 9 && cart.Max <= 10, string.Join(" ", cart));
 		Assert.Contains(90f, turret);

@@ -5,26 +5,16 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5,
-		WindowsEditor = 7, IPhonePlayer = 8, PS3 = 9, XBOX360 = 10, Android = 11, LinuxPlayer = 13, MetroPlayerX86 = 18
-	}
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, Unknown
-	}
+	public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Russian = 30, Spanish = 34 }
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
+		internal const int SystemSetting = -2;
 	}
 
 	public static class Application
@@ -41,7 +31,6 @@ namespace UnityEngine
 
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform { get { return runPlatform; } }
-		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int levelCount { get { return scenes.Length; } }
 		public static int loadedLevel { get { return level; } internal set { level = value; } }
@@ -80,7 +69,6 @@ namespace UnityEngine
 		public static float time { get { return Engine.time; } }
 		public static float deltaTime { get { return Engine.frameTime; } }
 		public static float timeSinceLevelLoad { get { return Engine.time - Engine.levelLoadTime; } }
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	public static class SystemInfo
@@ -96,20 +84,15 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { prefs.Remove(key); }
-		public static void DeleteAll() { prefs.Clear(); }
 		public static void Save() { }
 		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static void SetString(string key, string value) { prefs[key] = value; }
-		public static string GetString(string key) { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : string.Empty; }
+		public static int GetInt(string key) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : 0; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.print(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Engine.print("Warning: " + message); }
-		public static void LogError(object message) { Engine.print("Error: " + message); }
+		internal static void LogWarning(object message) { Engine.print("Warning: " + message); }
 	}
 
 	public static class Resources
@@ -136,7 +119,6 @@ namespace UnityEngine
 			blank.name = Path.GetFileName(path);
 			return blank;
 		}
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static void UnloadUnusedAssets() { }
 	}
 
@@ -154,6 +136,5 @@ namespace UnityEngine
 		}
 
 		public string error { get { return err; } }
-		public bool isDone { get { return true; } }
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public float length { get { return clipLength; } }
 	}
 
-	public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+	public enum FFTWindow { }
 
 	public class AudioListener : Behaviour
 	{
@@ -31,7 +31,6 @@ namespace UnityEngine
 		public bool mute;
 		public bool playOnAwake = true;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public float dopplerLevel = 1f;
 
 		private bool playing;
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public void Play() { PlayDelayed(0f); }
 		public void PlayDelayed(float seconds) { playing = clip != null; delay = seconds; position = 0f; }
 		public void Stop() { playing = false; position = 0f; }
-		public void Pause() { playing = false; }
 
 		internal override void awake() { if (playOnAwake && enabled) Play(); }
 
@@ -52,7 +50,7 @@ namespace UnityEngine
 		{
 			if (!playing || AudioListener.pause) return;
 			if (delay > 0f) { delay -= dt; return; }
-			position += dt * pitch;
+			position += dt;
 			if (position >= clip.length)
 			{
 				if (loop) position -= clip.length;
@@ -80,20 +78,17 @@ namespace UnityEngine
 		}
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public sealed class AnimationState
 	{
 		internal bool playing;
 
-		public string name;
+		internal string name;
 		public float length = 1f;
 		public float speed = 1f;
 		public float time;
-		public float weight = 1f;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool enabled { get { return playing; } set { playing = value; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -115,9 +110,7 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		public bool isPlaying { get { return states.Exists(s => s.playing); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
 
-		public bool Play() { return states.Count > 0 && Play(states[0].name); }
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
@@ -136,7 +129,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
 		public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.time = 0f; } }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.playing = false; s.time = 0f; } }
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
 
 		internal override void step(float dt)

@@ -255,7 +255,7 @@ namespace UnityEngine
 
 		// ---- Instantiate: a copy of the object, its children and its components' serialised fields
 
-		internal static Object instantiate(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -270,8 +270,8 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) copyFields(pair.Key, pair.Value, map);
 			clone.name = src.name + "(Clone)";
-			if (position.HasValue) clone.transform.position = position.Value;
-			if (rotation.HasValue) clone.transform.rotation = rotation.Value;
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			if (!loading)
 				foreach (GameObject go in created)
 					foreach (Component c in go.components.ToArray()) awaken(c);
@@ -370,17 +370,11 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void stopCoroutines(MonoBehaviour mb, Coroutine only)
+		internal static void stopCoroutines(MonoBehaviour mb)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == (object)mb && (only == null || co == only)) co.done = true;
+				if (co.owner == (object)mb) co.done = true;
 			coroutines.RemoveAll(c => c.done);
-		}
-
-		internal static IEnumerator invokeLater(MonoBehaviour mb, string name, float t)
-		{
-			yield return new WaitForSeconds(t);
-			call(mb, name, null);
 		}
 
 		private static void advance(Coroutine co)

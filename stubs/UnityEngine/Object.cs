@@ -30,18 +30,8 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj) { Engine.destroyLater(obj); }
-		public static void Destroy(Object obj, float t) { Engine.destroyLater(obj); }
 		public static void DontDestroyOnLoad(Object obj) { Engine.keep(obj); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.instantiate(original, position, rotation); }
-		public static Object Instantiate(Object original) { return Engine.instantiate(original, null, null); }
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject go in Engine.objectsSnapshot())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is T) return c as T;
-			return null;
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -99,7 +89,7 @@ namespace UnityEngine
 				if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponents<T>()
+		internal T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
 			foreach (Component c in components)
@@ -119,36 +109,24 @@ namespace UnityEngine
 				if (!c.destroyed && c is T) list.Add((T)(object)c);
 			foreach (Transform child in t.children) collect(child, list);
 		}
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : default(T);
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		internal Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value)
+		internal void SendMessage(string methodName)
 		{
 			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) Engine.call((MonoBehaviour)c, methodName, value == null ? null : new object[] { value });
+				if (c is MonoBehaviour && !c.destroyed) Engine.call((MonoBehaviour)c, methodName, null);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in Engine.objectsSnapshot())
 				if (go.tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.objectsSnapshot())
-				if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
 	}
@@ -160,22 +138,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } internal set { go = value; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public Transform transform { get { return go.transform; } }
-		public string tag { get { return go.tag; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Animation animation { get { return go.animation; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public Camera camera { get { return go.camera; } }
 
 		// built-in components that keep state in time (Animation, AudioSource) step here once a frame
 		internal virtual void step(float dt) { }
@@ -205,15 +177,10 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.startCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.stopCoroutines(this, routine); }
-		public void StopAllCoroutines() { Engine.stopCoroutines(this, null); }
-		public void Invoke(string methodName, float time) { StartCoroutine(Engine.invokeLater(this, methodName, time)); }
-		public static void print(object message) { Debug.Log(message); }
+		public void StopAllCoroutines() { Engine.stopCoroutines(this); }
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -222,15 +189,13 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -243,7 +208,7 @@ namespace UnityEngine
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
 		}
@@ -264,7 +229,6 @@ namespace UnityEngine
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Transform parent
 		{
@@ -281,31 +245,26 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
+		internal Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
 			Vector3 l = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		internal Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 translation) { localPos = localPos + localRot * translation; }
+		internal void Translate(Vector3 translation) { localPos = localPos + localRot * translation; }
 		public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -317,7 +276,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : Attribute
 	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+		public TooltipAttribute(string tooltip) { }
 	}
 }

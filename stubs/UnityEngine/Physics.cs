@@ -12,28 +12,24 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
 
-		public Vector3 origin { get { return o; } set { o = value; } }
+		internal Vector3 origin { get { return o; } }
 		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
+		internal Vector3 GetPoint(float distance) { return o + d * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider hitCollider;
 		internal Vector3 hitPoint;
-		internal float hitDistance;
 
 		public Collider collider { get { return hitCollider; } }
 		public Vector3 point { get { return hitPoint; } }
-		public float distance { get { return hitDistance; } }
-		public Transform transform { get { return hitCollider == null ? null : hitCollider.transform; } }
 	}
 
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
-		public Vector3 velocity;
 	}
 
 	public class Collider : Component
@@ -43,7 +39,7 @@ namespace UnityEngine
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 		public bool isTrigger;
 
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -92,29 +88,6 @@ namespace UnityEngine
 			rot = transform.rotation;
 			Vector3 s = transform.lossyScale;
 			half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) * 0.5f;
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		internal override bool isBox { get { return true; } }
-		internal override void box(out Vector3 c, out Quaternion rot, out Vector3 half)
-		{
-			MeshFilter f = GetComponent<MeshFilter>();
-			Vector3 min = new Vector3(-0.5f, -0.5f, -0.5f), max = new Vector3(0.5f, 0.5f, 0.5f);
-			if (f != null && f.mesh.vertices.Length > 0)
-			{
-				min = max = f.mesh.vertices[0];
-				foreach (Vector3 v in f.mesh.vertices)
-				{
-					min = new Vector3(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y), Mathf.Min(min.z, v.z));
-					max = new Vector3(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y), Mathf.Max(max.z, v.z));
-				}
-			}
-			c = transform.TransformPoint((min + max) * 0.5f);
-			rot = transform.rotation;
-			Vector3 s = transform.lossyScale;
-			half = Vector3.Scale(max - min, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z))) * 0.5f;
 		}
 	}
 
@@ -190,15 +163,11 @@ namespace UnityEngine
 				{
 					best = t;
 					hit.hitCollider = c;
-					hit.hitDistance = t;
 					hit.hitPoint = ray.GetPoint(t);
 				}
 			}
 			return hit.hitCollider != null;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, -5); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray, distance, -5); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(new Ray(origin, direction), distance, layerMask); }
 
 		// a ray that starts inside a collider does not hit it, as in Unity
 		private static bool rayHits(Collider c, Vector3 o, Vector3 d, out float t)

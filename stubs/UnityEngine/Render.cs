@@ -7,27 +7,19 @@ namespace UnityEngine
 {
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
+		internal static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get { return 1024; } }
-		public virtual int height { get { return 1024; } }
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		private int w = 1024, h = 1024;
 		private Color[] pixels;
 
 		internal Texture2D() { }
-		public Texture2D(int width, int height) { w = width; h = height; pixels = new Color[width * height]; }
+		public Texture2D(int width, int height) { pixels = new Color[width * height]; }
 
-		public override int width { get { return w; } }
-		public override int height { get { return h; } }
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
-		public Color[] GetPixels() { return pixels == null ? new Color[w * h] : (Color[])pixels.Clone(); }
 		public void Apply() { }
 	}
 
@@ -54,9 +46,8 @@ namespace UnityEngine
 
 		internal Material() { shader = Shader.Find("Diffuse"); }
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; }
+		internal Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : new Color(0, 0, 0, 0); }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public void CopyPropertiesFromMaterial(Material mat)
@@ -77,7 +68,6 @@ namespace UnityEngine
 		public void Clear() { Clear(true); }
 		public void Clear(bool keepVertexLayout) { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
 		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -85,7 +75,6 @@ namespace UnityEngine
 		private Mesh m;
 
 		public Mesh mesh { get { if (m == null) m = new Mesh(); return m; } set { m = value; } }
-		public Mesh sharedMesh { get { return mesh; } set { m = value; } }
 	}
 
 	public class Renderer : Component
@@ -126,7 +115,7 @@ namespace UnityEngine
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Color = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
 	public class Camera : Behaviour
 	{
@@ -135,7 +124,7 @@ namespace UnityEngine
 		public float depth;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float fieldOfView = 60f;
+		internal float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public Rect rect = new Rect(0, 0, 1, 1);
@@ -154,7 +143,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
+		internal float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
 
 		// x, y in 0..1 across the camera's view, z the distance in front of it
 		public Vector3 WorldToViewportPoint(Vector3 position)
@@ -168,7 +157,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft }
 
 	public class GUIStyle
 	{
@@ -178,7 +167,6 @@ namespace UnityEngine
 		public bool wordWrap;
 
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { font = other.font; fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; }
 	}
 
 	public sealed class GUILayoutOption { }
@@ -188,7 +176,6 @@ namespace UnityEngine
 		// what OnGUI drew this frame, for the Player
 		internal static readonly List<string> items = new List<string>();
 
-		public static void Label(Rect position, string text) { items.Add("Label: " + text); }
 		public static void Label(Rect position, string text, GUIStyle style) { items.Add("Label: " + text); }
 		public static void DrawTexture(Rect position, Texture image) { items.Add("DrawTexture: " + (image == null ? "null" : image.name)); }
 	}
