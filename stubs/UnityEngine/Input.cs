@@ -34,7 +34,15 @@ namespace UnityEngine
 		Joystick1Button8 = 358,
 		Joystick1Button9 = 359,
 		Joystick1Button10 = 360,
-		Joystick1Button11 = 361
+		Joystick1Button11 = 361,
+		Joystick1Button12 = 362,
+		Joystick1Button13 = 363,
+		Joystick1Button14 = 364,
+		Joystick1Button15 = 365,
+		Joystick1Button16 = 366,
+		Joystick1Button17 = 367,
+		Joystick1Button18 = 368,
+		Joystick1Button19 = 369
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
