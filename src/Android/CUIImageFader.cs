@@ -151,6 +151,10 @@ public class CUIImageFader : CUIManagerSprites
 		if(fadeDoneCallback != null)
 		{
 			StopAllCoroutines();
+			if(crossFade && (state == FadeState.FadeIn || state == FadeState.Stay))
+			{
+				fadeDoneCallback();
+			}
 			StartCoroutine(fadeOutCycle(fadeOutSpeed, fadeDoneCallback));
 		}
 	}
