@@ -46,6 +46,8 @@ internal class NarrativeEventDroneMove : NarrativeEvent {
 			
 			if (repetitionsIndex < moveChainRepetitions) {
 				droneBrainControl.passNarrationEvent(narrativeDirections[moveIndex], new GenericCallback(digestedNarrativeEvent));
+				this.enabled = false;
+				moveIndex++;
 			
 			} else {
 				finalizeEvent();
