@@ -412,6 +412,10 @@ public class CUIDownloadMenu : CUIManagerButtons
                 {
                     setDebugMessage("wwww error " + www.error);
                 }
+                loadingStarted = false;
+                downloadTalk.stopLoadingFun();
+                displayDownloadButton(true);
+                downloadTalk.showDownloadStart(true);
             }
             else
             {
