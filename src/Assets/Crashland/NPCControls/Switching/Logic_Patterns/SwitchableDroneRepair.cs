@@ -248,12 +248,12 @@ public class SwitchableDroneRepair : SwitchablePattern, SwitchRespawnInterface {
 					isTweening = true;
 					interruptTimers = false;
 					//close door
-					if(doorAStatusBefore == DoorState.open)
+					if(doorAStatusCurrent == DoorState.open)
 					{
 						entryA_collider.enabled = true;
 						rotateDoor(1, DoorState.closed);
 					}
-					if(doorBStatusBefore == DoorState.open)
+					if(doorBStatusCurrent == DoorState.open)
 					{
 						entryB_collider.enabled = true;
 						rotateDoor(2, DoorState.closed);
@@ -316,10 +316,6 @@ public class SwitchableDroneRepair : SwitchablePattern, SwitchRespawnInterface {
 				droneBrainControl.setDroneMode(DroneMode.Free);
 			}
 		}
-		else
-		{
-			interruptTimers = false;
-		}
 	}
 	
 	internal IEnumerator droneTimerAnimStart()
@@ -351,6 +347,10 @@ public class SwitchableDroneRepair : SwitchablePattern, SwitchRespawnInterface {
 				}
 			}
 		}
+		else
+		{
+			interruptTimers = false;
+		}
 	}
 	
 	void OnTriggerEnter(Collider enteringCollider)
@@ -376,12 +376,12 @@ public class SwitchableDroneRepair : SwitchablePattern, SwitchRespawnInterface {
 						isTweening = true;
 						interruptTimers = false;
 						//close door
-						if(doorAStatusBefore == DoorState.open)
+						if(doorAStatusCurrent == DoorState.open)
 						{
 							entryA_collider.enabled = true;
 							rotateDoor(1, DoorState.closed);
 						}
-						if(doorBStatusBefore == DoorState.open)
+						if(doorBStatusCurrent == DoorState.open)
 						{
 							entryB_collider.enabled = true;
 							rotateDoor(2, DoorState.closed);
