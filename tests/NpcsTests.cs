@@ -178,6 +178,18 @@ public class NpcsTests
 		g.noErrors();
 	}
 
+	// Clark carries the drone through, loses it in the beam north of him and must be let through again after the reset
+	[Fact]
+	public void carryGateChecksClarkAgainAfterARespawn()
+	{
+		Game g = play("npcs", "wait 1", "key Space", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1",
+			"key W", "wait 1", "key W", "wait 1", "key W", "wait 1", "key W", "wait 4");
+		Assert.Equal(Vector3.zero, pos(g, "Clark"));
+		g.run("key Space", "frames 3", "key S", "wait 1", "key S", "wait 1", "key S", "wait 1");
+		Assert.Equal(new Vector3(0, 0, -15), pos(g, "Clark"));
+		g.noErrors();
+	}
+
 	[Fact]
 	public void craneNarrationMovesTurnsPausesAndActs()
 	{

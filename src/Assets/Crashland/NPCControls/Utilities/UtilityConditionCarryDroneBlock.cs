@@ -40,6 +40,7 @@ public class UtilityConditionCarryDroneBlock : MonoBehaviour, SwitchRespawnInter
 		else
 		{
 			blockCollider.enabled = true;
+			checkedAlready = false;
 		}
 	}
 	
