@@ -148,6 +148,19 @@ public class ClarkTests
 		g.noErrors();
 	}
 
+	[Fact]
+	public void aTruncatedXmlSaveIsReadAsNoSave()
+	{
+		Game g = new Game("clark").run("wait 12");
+		Directory.CreateDirectory("persistent");
+		File.WriteAllText(Path.Combine("persistent", "SaveLevel0.xml"), "<?xml version=\"1.0\"?><LevelSaveData>");
+		Common.mainManager.saveType = SaveDataType.XML;
+		g.run("key Return", "wait 3");
+		Assert.True(g.printed("File reading error!"));
+		Assert.Equal("0,0", cell(g, "Clark"));
+		g.noErrors();
+	}
+
 	// ride the elevator to the second checkpoint and quit; the level loads it, then Clark leaves by the exit
 	[Fact]
 	public void elevatorAndJuggernautAreSavedAndTheExitDeletesTheSave()

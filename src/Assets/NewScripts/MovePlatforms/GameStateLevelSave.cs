@@ -1346,6 +1346,10 @@ class GameStateLevelSave : MonoBehaviour
 						}
 
 				}
+				else if (!fromStart)
+				{
+						fadeIn = true;
+				}
 		}
 
 		internal IEnumerator delayTriggerActivation()
@@ -2473,6 +2477,12 @@ class GameStateLevelSave : MonoBehaviour
                                 saveFile.Close();
                         }
                         catch (IOException e)
+                        {
+                                Debug.Log("File reading error!");
+                                Debug.Log(e.Message);
+                                success = false;
+                        }
+                        catch (System.InvalidOperationException e)
                         {
                                 Debug.Log("File reading error!");
                                 Debug.Log(e.Message);
