@@ -277,7 +277,7 @@ private void setLanePriorities(Vector3 targetPos, Vector3 tankPos, TacticalMode 
                 priorityAlignX += CHOICE_TACTICAL;
             }
         }
-        else if (priorityAlignZ > CHOICE_IMPOSSIBLE)
+        if (priorityAlignZ > CHOICE_IMPOSSIBLE)
         {
             if (strategicData.baseAxis == GridAxis.ParallelZ)
             {
