@@ -230,7 +230,9 @@ internal class NPCCraneControlBrain : NPCNarratablePattern {
     public override void completeNarrativeBehaviour() {
         narrativeBehaviour = NPCNarrativeBehaviour.None;
         if (narrativeCallback != null) {
-            narrativeCallback();
+            GenericCallback callback = narrativeCallback;
+            narrativeCallback = null;
+            callback();
         }
     }
 
