@@ -193,6 +193,9 @@ public class NPCDroneControlBase : MonoBehaviour
 						}
 						isWaitingForTurret = false;
 					}
+					else {
+						isWaitingForTurret = false;
+					}
 				}
 			} 
 			
