@@ -105,7 +105,7 @@ internal class NPCDroneControlTurret : MonoBehaviour
 		rotationHashTable.Add("oncomplete", rotationComplete);
 		rotationHashTable.Add("oncompletetarget", gameObject);
 	
-		audioTurretServo.PlayDelayed(2000.0f);
+		audioTurretServo.PlayDelayed(rotationDelay);
 		iTween.RotateBy(turret_turn, rotationHashTable); 
 	}
 
