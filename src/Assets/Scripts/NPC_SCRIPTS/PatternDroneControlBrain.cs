@@ -90,7 +90,7 @@ public class PatternDroneControlBrain : MonoBehaviour
 			behaviour = DroneBehaviour.Narrated;
 		}
 	
-		cachedBehaviour = DroneBehaviour.None;
+		cachedBehaviour = isLevelStart && saveState.isStartingNarrated ? DroneBehaviour.Narrated : DroneBehaviour.None;
 		
 		if(saveState.isMissionTarget)
 		{
