@@ -97,7 +97,7 @@ internal class NPCActionTrigger : MonoBehaviour, SwitchRespawnInterface {
             }
         }
 
-        colliderTrigger.enabled = false;    //  '..deactivate'
+        if (enteringCollider.gameObject.layer == 11) colliderTrigger.enabled = false;    //  '..deactivate'
     }
 
 
