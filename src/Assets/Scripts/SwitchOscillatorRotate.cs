@@ -364,7 +364,7 @@ internal class SwitchOscillatorRotate : SwitchPattern, SwitchRespawnInterface
 							case ContactArmPosition.c0:
 								rotateArm(180f);
 								contactArmPos = ContactArmPosition.c180;
-								if (signalAddOn != null) signalAddOn.reactOnState(1);
+								if (signalAddOn != null) signalAddOn.reactOnState(2);
 								break;
 								
 							case ContactArmPosition.c180:
