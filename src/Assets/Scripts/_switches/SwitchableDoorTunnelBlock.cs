@@ -101,7 +101,7 @@ internal class SwitchableDoorTunnelBlock : SwitchablePattern, SwitchRespawnInter
         {
             float step = doorSpeed / doorStep;
             doorSondeY = doorY + (step * Time.deltaTime);
-            if (doorState == DoorStatus.closing && doorSondeY < doorDestY)
+            if (!doorBlocked && doorState == DoorStatus.closing && doorSondeY < doorDestY)
             {
                 door.position = new Vector3(door.position.x, doorDestY, door.position.z);
                 doorState = DoorStatus.closed;
