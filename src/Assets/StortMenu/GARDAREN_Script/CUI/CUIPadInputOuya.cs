@@ -49,7 +49,7 @@ public class CUIPadInputOuya : CUIPadInputHandler
 				        break;
 			        case ButtonState.Up:
 				        if(ControlFreak.GetButtonUp(ControllerButton.Y, player)
-					        || ControlFreak.GetButtonDown(ControllerButton.B, player) && !fromHud
+					        || ControlFreak.GetButtonUp(ControllerButton.B, player) && !fromHud
 					        || ControlFreak.GetButtonUp(ControllerButton.SYSTEM, player)
 					        || ControlFreak.GetButtonUp(ControllerButton.START, player))
 				        {
