@@ -251,7 +251,7 @@ class SwitchableBeamEmitterRotate:SwitchPattern,SwitchRespawnInterface
 		iTween.RotateBy(turret_turn,rotationHashTable);
 		
 		//sound
-		audioTurnServo.PlayDelayed(30000.0f);
+		audioTurnServo.PlayDelayed(rotationDelay);
 		
 		//signal
 		if(signalAddOn!=null)
