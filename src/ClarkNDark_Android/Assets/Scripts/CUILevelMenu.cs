@@ -863,6 +863,8 @@ public class CUILevelMenu : CUIManagerButtons
 
 	internal void relockAllLevels()
 	{
+		resetButtons();
+		clearMesh();
 		spriteAreas = null;
 		createButtonGrid(buttonLines, buttonColumns, totalButtonCount, buttonGridCount, false);
 	}
