@@ -132,7 +132,7 @@ public class EnemyPatternBaseEngine : EnemyPatternBase
 							float deltaX = strategicData.tacticalDestX - figure_trans.position.x;
 							float deltaZ = strategicData.tacticalDestZ - figure_trans.position.z;
 								
-							if (deltaZ != 0)
+							if (Mathf.Abs(deltaZ) > baseReactionLag)
 							{
 									if (deltaZ > baseReactionLag) tactialDirection = GridDirection.ZPositiv;
 									else if  (deltaZ < -baseReactionLag) tactialDirection = GridDirection.ZNegativ;
