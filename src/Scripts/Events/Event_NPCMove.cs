@@ -38,6 +38,8 @@ class NarrativeEventNPCMove : NarrativeEvent {
             if ((repetitionsIndex < repetitions) | (repetitions == 0))
             {
                 npcBrainControl.passNarrationEvent(narrativeBehaviours[behaviourIndex], new GenericCallback(digestedNarrativeEvent));
+                enabled = false;
+                behaviourIndex++;
             }
             else
             {
