@@ -209,7 +209,7 @@ public class NarrativeTimeline : SwitchablePattern {
         {
             initialize(false);
 
-            if (timelineStarter == TimelineStarter.Automatic) // if timeline is set to start on awake, call Start() upon activation
+            if (timelineStarter == TimelineStarter.Automatic && enabled) // if timeline is set to start on awake, call Start() upon activation
                 Start();
         }
         else
