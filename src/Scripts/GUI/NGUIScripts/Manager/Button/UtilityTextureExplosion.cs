@@ -28,6 +28,10 @@ public class UtilityTextureExplosion : MonoBehaviour
     public void explode()
     {
         enabled = true;
+        shownSprites = 0;
+        lastShownSprite = -1;
+        spriteRowX = 0f;
+        spriteLineY = 1f;
         explosionStartTime = Time.time;
         Update();
     }
