@@ -32,6 +32,7 @@ public class AudioClarkWalkSounds : MonoBehaviour {
 		else if (moveDirection != GridDirection.None && !stillWalking) { // Is moving & not moving before!
 			stepTimerStop = false;
 			if (!stillWalking) {
+				StopAllCoroutines();
 				StartCoroutine(stepTimer());
 			}
 			walkServo.audio.Play();
