@@ -183,9 +183,9 @@ internal class NPCRocketControlBase : MonoBehaviour {
 		bool gridArrivalResult = false;
 		xBase = baseTrans.position.x;
 		zBase = baseTrans.position.z;
-		if ( xBase % GRID_FLOAT == 0 && zBase % GRID_FLOAT == 0 ) {
-			xStart = xBase;
-			zStart = zBase;
+		if ( Mathf.Approximately( xBase, xDest ) && Mathf.Approximately( zBase, zDest ) ) {
+			xStart = xDest;
+			zStart = zDest;
 			gridArrivalResult = true;
 			isMoving = false;
 		}

@@ -220,6 +220,7 @@ namespace UnityEngine
 		internal static float Min(float a, float b) { return a < b ? a : b; }
 		internal static float Max(float a, float b) { return a > b ? a : b; }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static bool Approximately(float a, float b) { return Math.Abs(a - b) <= 1e-6f * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b))); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
 		internal static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
