@@ -39,7 +39,7 @@ public class ClarkControlTurret : MonoBehaviour, IControlable {
 		controlTowel = Common.clarkTowelControl;
 		controlGrapple = Common.clarkGrappleControl;
 
-		int turretRotation = (int)clarkTurret_trans.transform.eulerAngles.y;
+		int turretRotation = Mathf.RoundToInt(clarkTurret_trans.transform.eulerAngles.y);
 		if(turretRotation == 0 || turretRotation == 360 ){
 			turretHeading = GridDirection.ZPositiv;
 		}else if(turretRotation == 90 ){
