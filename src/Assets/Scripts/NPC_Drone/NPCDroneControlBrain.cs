@@ -42,7 +42,7 @@ public class NPCDroneControlBrain : PatternDroneControlBrain
 		if(saveState.isStartingNarrated) {
 			behaviour = DroneBehaviour.Narrated;
 		}
-		cachedBehaviour = DroneBehaviour.None;
+		cachedBehaviour = isLevelStart && saveState.isStartingNarrated ? DroneBehaviour.Narrated : DroneBehaviour.None;
 		
 		if(saveState.isMissionTarget) {
 			droneMode = saveState.respawnDroneMode;
