@@ -246,7 +246,7 @@ internal class SwitchOscillatorRotate : SwitchPattern, SwitchRespawnInterface
 						if (signalAddOn != null) signalAddOn.reactOnState(-1);
 					}
 					
-					audioArmServo.PlayDelayed(5000f);
+					audioArmServo.Play();
 					break;
 					
 				case RoboArmStatus.up:
@@ -257,7 +257,7 @@ internal class SwitchOscillatorRotate : SwitchPattern, SwitchRespawnInterface
 						if (signalAddOn != null) signalAddOn.reactOnState(0);
 					}
 					
-					audioArmServo.PlayDelayed(5000f);
+					audioArmServo.Play();
 					break;
 					
 				case RoboArmStatus.goDown:
