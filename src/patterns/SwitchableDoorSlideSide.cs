@@ -225,7 +225,7 @@ class SwitchableDoorSlideSide : SwitchablePattern, SwitchRespawnInterface
 			
 				float doorLeftNewX = doorLeftX + leftSpeed * Time.deltaTime;
 				
-				if((doorState == DoorStatus.closing) && (doorLeftNewX > doorLeftDestX))
+				if(!doorBlocked && (doorState == DoorStatus.closing) && (doorLeftNewX > doorLeftDestX))
 				{
 					doorBladeLeft.localPosition = new Vector3(doorLeftDestX,doorBladeLeft.localPosition.y,doorBladeLeft.localPosition.z);
 					return false;
@@ -257,7 +257,7 @@ class SwitchableDoorSlideSide : SwitchablePattern, SwitchRespawnInterface
 				
 				float doorRightNewX = doorRightX + rightSpeed * Time.deltaTime;
 				
-				if((doorState == DoorStatus.closing) && (doorRightNewX < doorRightDestX))
+				if(!doorBlocked && (doorState == DoorStatus.closing) && (doorRightNewX < doorRightDestX))
 				{
 					doorBladeRight.localPosition = new Vector3(doorRightDestX,doorBladeRight.localPosition.y,doorBladeRight.localPosition.z);
 				}
