@@ -4,7 +4,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-// The switches (issue 9) in tests/scenes/switches (plates, gates, doors, reset, save) and switches/beams (beams,
+// The switches in tests/scenes/switches (plates, gates, doors, reset, save) and switches/beams (beams,
 // oscillator, duct, performance zone). Clark starts at 0,0,0 facing +z; see the scenes' heads for the layout.
 public class SwitchesTests
 {
