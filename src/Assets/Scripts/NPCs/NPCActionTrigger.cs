@@ -37,7 +37,7 @@ internal class NPCActionTrigger : MonoBehaviour, SwitchRespawnInterface {
 
     internal void OnTriggerEnter(Collider enteringCollider) {
 
-        if (enteringCollider.gameObject.layer == 11) {
+        if (enteringCollider.gameObject.layer == LayersAndTags.playerLayer) {
 
             switch (actionNPC) {
 
@@ -97,7 +97,7 @@ internal class NPCActionTrigger : MonoBehaviour, SwitchRespawnInterface {
             }
         }
 
-        if (enteringCollider.gameObject.layer == 11) colliderTrigger.enabled = false;    //  '..deactivate'
+        if (enteringCollider.gameObject.layer == LayersAndTags.playerLayer) colliderTrigger.enabled = false;    //  '..deactivate'
     }
 
 
