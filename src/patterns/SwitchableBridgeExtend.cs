@@ -100,7 +100,7 @@ class SwitchableBridgeExtend : SwitchablePattern, SwitchRespawnInterface
 
 	public void translateToFileData(LevelSaveData levelData, int index)
 	{
-		levelData.bridgesRaiseClosed[index] = (bool)storedIsClosed;
+		levelData.bridgesRaiseClosed[index] = storedIsClosed;
 	}
 	
 	public void restoreFromFileData(LevelSaveData levelData, int index)

@@ -142,8 +142,8 @@ class SwitchableBridgeRaise : SwitchablePattern, SwitchRespawnInterface
 
 	public void translateToFileData(LevelSaveData levelData, int index)
 	{
-		levelData.bridgesRaiseClosed[index] = (bool)storedIsClosed;
-		levelData.bridgeRaiseBlocked[index] = (bool)storedBlocked;
+		levelData.bridgesRaiseClosed[index] = storedIsClosed;
+		levelData.bridgeRaiseBlocked[index] = storedBlocked;
 	}
 	
 	public void restoreFromFileData(LevelSaveData levelData, int index)

@@ -52,7 +52,7 @@ public class SwitchableDoorForceField : SwitchablePattern, SwitchRespawnInterfac
 
 	public void translateToFileData(LevelSaveData levelData, int index)
 	{
-		levelData.forceFieldsOpen[index] = (bool)storedIsOpen;
+		levelData.forceFieldsOpen[index] = storedIsOpen;
 	}
 	
 	public void restoreFromFileData(LevelSaveData levelData, int index)

@@ -122,7 +122,7 @@ class SwitchableDoorSlideSide : SwitchablePattern, SwitchRespawnInterface
 
 	public void translateToFileData(LevelSaveData levelData, int index)
 	{
-		levelData.slideTripleOpen[index] = (bool)storedIsOpen;
+		levelData.slideTripleOpen[index] = storedIsOpen;
 	}
 	
 	public void restoreFromFileData(LevelSaveData levelData, int index)

@@ -61,8 +61,8 @@ public class PatternDroneControlBrain : MonoBehaviour
 	
 		// RESPAWN
 		Vector3 respawnPosition = respawnTrans.position;
-		int flooredX = (int)Mathf.RoundToInt(respawnPosition.x);
-		int flooredZ = (int)Mathf.RoundToInt(respawnPosition.z);
+		int flooredX = Mathf.RoundToInt(respawnPosition.x);
+		int flooredZ = Mathf.RoundToInt(respawnPosition.z);
 		float figurePosition = 0;
 		if(respawnPosition.y > 1) figurePosition = 4.7f;
 		respawnTrans.position = new Vector3(flooredX, figurePosition, flooredZ);
