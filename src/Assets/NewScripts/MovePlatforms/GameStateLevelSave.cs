@@ -1339,14 +1339,9 @@ class GameStateLevelSave : MonoBehaviour
 						// fade the scene back in
 						StartCoroutine(delayTriggerActivation());
 
-
-						if (!fromStart)
-						{
-								fadeIn = true;
-						}
-
 				}
-				else if (!fromStart)
+
+				if (!fromStart)
 				{
 						fadeIn = true;
 				}

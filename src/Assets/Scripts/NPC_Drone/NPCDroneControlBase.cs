@@ -191,11 +191,8 @@ public class NPCDroneControlBase : MonoBehaviour
 							back = dest;
 							towelTrans.position = dest;
 						}
-						isWaitingForTurret = false;
 					}
-					else {
-						isWaitingForTurret = false;
-					}
+					isWaitingForTurret = false;
 				}
 			} 
 			

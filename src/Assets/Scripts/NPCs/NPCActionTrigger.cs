@@ -95,9 +95,9 @@ internal class NPCActionTrigger : MonoBehaviour, SwitchRespawnInterface {
                     }
                     break;
             }
-        }
 
-        if (enteringCollider.gameObject.layer == LayersAndTags.playerLayer) colliderTrigger.enabled = false;    //  '..deactivate'
+            colliderTrigger.enabled = false;    //  '..deactivate'
+        }
     }
 
 
