@@ -219,6 +219,10 @@ public class ClarkTests
 		Assert.Equal("-10,-20", cell(g, "Box2"));
 		Assert.Equal("-5,-20", cell(g, "BoxTemplate(Clone)"));
 		Assert.Equal(0f, y(g, "BoxTemplate(Clone)"));
+		// full: carrying the new box out too raises no more
+		press(g, "Space A Space A").run("wait 2");
+		Assert.Equal("0,-20", cell(g, "BoxTemplate(Clone)"));
+		g.noErrors();
 	}
 
 	// Space at the terminal: the camera looks at it and back, Clark is driven two cells back, then the cannon hides him

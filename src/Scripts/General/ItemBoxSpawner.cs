@@ -164,9 +164,9 @@ public class ItemBoxSpawner : MonoBehaviour {
 				spawnedBox_trans = Instantiate(spawnedBoxTypePrefab, spawnPoint, Quaternion.identity) as Transform;
 				createdBoxes.Add( spawnedBox_trans.GetChild(0).gameObject );
 				createdHolders.Add( spawnedBox_trans.gameObject );
+				
+				respawnBox( spawnedBox_trans, true );
 			}
-			
-			respawnBox( spawnedBox_trans, true );
 		}
 	}
 }
