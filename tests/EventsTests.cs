@@ -87,6 +87,7 @@ public class EventsTests
 		Assert.Equal(NPCNarrativeBehaviour.Dance, g.get("Crane", "NPCCraneControlBrain.narrativeBehaviour"));
 		g.run("wait 6");
 		Assert.Equal(-10f, at(g, "Hopter").x);
+		Assert.True(on(g, "Landing", "NarrativeTimeline.playedAlready"));
 		Assert.True(at(g, "Spark(Clone)") == Vector3.zero && at(g, "Bullet").x < -20f);
 		g.run("wait 3");
 		Assert.True(at(g, "Clara").y > 0f && on(g, "TractorBeam", "MeshRenderer.enabled"));

@@ -53,6 +53,9 @@ public class NarrativeTimeline : SwitchablePattern {
                 triggerLayer = 11;
                 break;
 
+            case TriggerCharacter.NPC:
+                triggerLayer = 28;
+                break;
             case TriggerCharacter.Drone:
                 triggerLayer = 19;
                 break;
